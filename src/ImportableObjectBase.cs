@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace TelvaBex
+{
+    public class ImportableObjectBase : ScriptableObject
+    {
+        public string importName;
+    }
+}

@@ -1,0 +1,19 @@
+namespace TelvaBex.PandaInu
+{
+	using UnityEngine;
+
+    /// <summary>
+    /// Per-group setup passed into the idle animations; the min and max presumably bound a random
+    /// delay between animation changes.
+    /// </summary>
+    [System.Serializable]
+    public class AnimationInitializeData
+    {
+        public AnimationManager animationManager;
+        public AnimationManager.ParentType parentType;
+
+        public float animationChangeTimeMin;
+        public float animationChangeTimeMax;
+
+	}
+}

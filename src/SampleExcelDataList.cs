@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace TelvaBex
+{
+    [CreateAssetMenu(menuName = "TelvaBex/Data/Lists/SampleExcelDataList")]
+    public class SampleExcelDataList : ImportableObjectList<SampleExcelData> { }
+}
