@@ -14,6 +14,22 @@ namespace TelvaBex
         //AudioClipの頭につける文字列
         static readonly string SEDir = "Audios/SE/";
 
+        /// <summary>
+        /// Named one-shot channels.
+        /// </summary>
+        public static class PlayId
+        {
+            public const int PLAY_ID_0 = 0;
+        }
+
+        /// <summary>
+        /// Sound variations; each value is the one-shot channel it plays on.
+        /// </summary>
+        public enum Variation
+        {
+            Default
+        }
+
         static readonly int ChannelNum = 10;
         static readonly int LoopChannelNum = 10;
 

@@ -61,7 +61,7 @@ namespace TelvaBex
             if (pauseStatus)
             {
                 // バックグラウンドに行ったタイミングで、セーブ
-                GameData.Instance.EnterBackgroundTime = Utility.GetTime();
+                GameData.Instance.EnterBackgroundTime = PandaInu.Utility.GetTime();
 
                 GameRulesData.Instance.ApplicationPause();
 

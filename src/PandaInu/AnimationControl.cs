@@ -126,6 +126,11 @@ namespace TelvaBex.PandaInu
         /// Unlike Hide, the object stays active after fading out so it remains in the scene but
         /// invisible.
         /// </summary>
+        public void HideWithActive()
+        {
+            HideWithActive(AnimationManager.CharaAnimationSpeed);
+        }
+
         public void HideWithActive(float time)
         {
             gameObject.SetActive(true);

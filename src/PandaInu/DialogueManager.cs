@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
-using TelvaBex.Pandainu;
 using TelvaBex.MobileUtility;
-using TelvaBex.Utility;
 using DG.Tweening;
 
 namespace TelvaBex.PandaInu

@@ -389,7 +389,7 @@ namespace TelvaBex.PandaInu
 
                     // Zip with Skip(1) pairs each value with the one before it, so the scale is
                     // worked out from the change between two consecutive pinch values.
-                    pos.Zip(pos.Skip(1)).
+                    Observable.Zip(pos, pos.Skip(1)).
                     TakeUntil(stop).
                     Subscribe(length =>
                     {
@@ -428,7 +428,7 @@ namespace TelvaBex.PandaInu
                 {
                     SetUpPlacePosition(editNumber);
 
-                    rotate.Zip(rotate.Skip(1)).
+                    Observable.Zip(rotate, rotate.Skip(1)).
                     TakeUntil(stop).
                     Subscribe(degree =>
                     {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using TelvaBex.MobileUtility;
 
 namespace TelvaBex.PandaInu
 {

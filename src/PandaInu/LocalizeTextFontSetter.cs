@@ -8,7 +8,7 @@ namespace TelvaBex.PandaInu
     /// </summary>
     public class LocalizeTextFontSetter : MonoBehaviour
     {
-        [SerializeField] private LocalizeFontData.FontMaterialType fontMaterialType = LocalizeFontData.FontMaterialType.Normal;
+        [SerializeField] private LocalizeFontData.FontMaterialType fontMaterialType = LocalizeFontData.FontMaterialType.Default;
 
         private void Start()
         {

@@ -1,4 +1,3 @@
-using BA_Lib.Core;
 using UnityEngine;
 
 namespace TelvaBex.PandaInu

@@ -1,5 +1,5 @@
 using System;
-using System.Numerics;
+using BigInteger = System.Numerics.BigInteger;
 using UnityEngine;
 
 namespace TelvaBex.PandaInu
