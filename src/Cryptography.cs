@@ -110,9 +110,9 @@ namespace TelvaBex
                 using (MemoryStream mStream = new MemoryStream(src))
                 using (CryptoStream cStream = new CryptoStream(mStream, decryptor, CryptoStreamMode.Read))
                 {
-                    // A single Read fills at most the buffer and returns the byte count, which is
-                    // ignored here; the bytes past the plaintext stay zero.
-                    cStream.Read(dst, 0, dst.Length);
+                    // Reads to the end of the plaintext (one Read may return only part of it); the
+                    // bytes past the plaintext stay zero.
+                    cStream.ReadAtLeast(dst, dst.Length, false);
                 }
             }
         }

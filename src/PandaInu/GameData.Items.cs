@@ -115,6 +115,28 @@ namespace TelvaBex.PandaInu
             data.Level.Value = level;
         }
 
+        public bool IsCanLevelUpFriend(int index)
+        {
+            FriendData data = friendDataArray[index];
+            return CurrentHoldProduction >= data.LevelUpEffectedAmount && data.Level.Value < storage.friendLevelMax;
+        }
+
+        /// <summary>
+        /// A companion is being made while its start time is set; both times are zero otherwise.
+        /// </summary>
+        public bool IsMakeFriend(int index)
+        {
+            return friendDataArray[index].LevelUpStartTime > 0;
+        }
+
+        public double GetMakeWaitTime(int index)
+        {
+            FriendData data = friendDataArray[index];
+            if (data.LevelUpStartTime <= 0) { return 0; }
+
+            return System.Math.Max(0, data.LevelUpStartTime + data.LevelUpCreateTime - Utility.GetTime());
+        }
+
         /// <summary>
         /// Makes a companion not yet owned: pays the price now and starts the making wait; the
         /// LevelUpFriend that ends the wait charges nothing.
@@ -220,17 +242,6 @@ namespace TelvaBex.PandaInu
         #endregion Method
 
         #region PrivateMethod
-        private bool IsMakeFriend(int index)
-        {
-            return friendDataArray[index].LevelUpStartTime > 0;
-        }
-
-        private bool IsCanLevelUpFriend(int index)
-        {
-            FriendData data = friendDataArray[index];
-            return CurrentHoldProduction >= data.LevelUpEffectedAmount && data.Level.Value < storage.friendLevelMax;
-        }
-
         private void SetFriendLevel(int index, int level)
         {
             FriendData data = friendDataArray[index];

@@ -6,8 +6,8 @@ using UnityEngine.Events;
 namespace UnityEngine.Purchasing
 {
     /// <summary>
-    /// While enabled, receives the answer to every purchase. The store answers a frame after the
-    /// purchase starts, from the Update of an enabled listener, never inside InitiatePurchase.
+    /// While enabled, receives the answer to every purchase. The store answers from the next
+    /// Update of an enabled listener, never inside InitiatePurchase.
     /// </summary>
     public class IAPListener : MonoBehaviour
     {

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reactive.Disposables;
 using UnityEngine;
-using Rx = System.Reactive.Linq.Observable;
+using SystemObservable = System.Reactive.Linq.Observable;
 
 namespace UniRx
 {
@@ -16,21 +16,21 @@ namespace UniRx
     {
         #region Operators (System.Reactive)
 
-        public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate) => Rx.Where(source, predicate);
+        public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate) => SystemObservable.Where(source, predicate);
 
-        public static IObservable<TResult> Select<T, TResult>(this IObservable<T> source, Func<T, TResult> selector) => Rx.Select(source, selector);
+        public static IObservable<TResult> Select<T, TResult>(this IObservable<T> source, Func<T, TResult> selector) => SystemObservable.Select(source, selector);
 
-        public static IObservable<T> Skip<T>(this IObservable<T> source, int count) => Rx.Skip(source, count);
+        public static IObservable<T> Skip<T>(this IObservable<T> source, int count) => SystemObservable.Skip(source, count);
 
-        public static IObservable<T> Take<T>(this IObservable<T> source, int count) => Rx.Take(source, count);
+        public static IObservable<T> Take<T>(this IObservable<T> source, int count) => SystemObservable.Take(source, count);
 
-        public static IObservable<T> TakeUntil<T, TOther>(this IObservable<T> source, IObservable<TOther> other) => Rx.TakeUntil(source, other);
+        public static IObservable<T> TakeUntil<T, TOther>(this IObservable<T> source, IObservable<TOther> other) => SystemObservable.TakeUntil(source, other);
 
         /// <summary>The first value that matches, then completion (UniRx's First does not block).</summary>
-        public static IObservable<T> First<T>(this IObservable<T> source, Func<T, bool> predicate) => Rx.FirstAsync(source, predicate);
+        public static IObservable<T> First<T>(this IObservable<T> source, Func<T, bool> predicate) => SystemObservable.FirstAsync(source, predicate);
 
         /// <summary>Pairs the n-th values of every source into one list.</summary>
-        public static IObservable<IList<T>> Zip<T>(params IObservable<T>[] sources) => Rx.Zip(sources);
+        public static IObservable<IList<T>> Zip<T>(params IObservable<T>[] sources) => SystemObservable.Zip(sources);
 
         #endregion
 
@@ -39,13 +39,13 @@ namespace UniRx
         /// <summary>One value in the next frame, then completion.</summary>
         public static IObservable<Unit> NextFrame()
         {
-            return Rx.Select(TimerFrame(1), _ => Unit.Default);
+            return SystemObservable.Select(TimerFrame(1), _ => Unit.Default);
         }
 
         /// <summary>0 once <paramref name="dueTimeFrameCount"/> frames have run, then completion.</summary>
         public static IObservable<long> TimerFrame(int dueTimeFrameCount)
         {
-            return Rx.Create<long>(observer =>
+            return SystemObservable.Create<long>(observer =>
             {
                 int frames = 0;
                 return MainThreadDispatcher.EveryFrame(() =>
@@ -64,7 +64,7 @@ namespace UniRx
         /// <summary>0 in the first frame at which <paramref name="dueTime"/> of scaled engine time has passed, then completion.</summary>
         public static IObservable<long> Timer(TimeSpan dueTime)
         {
-            return Rx.Create<long>(observer =>
+            return SystemObservable.Create<long>(observer =>
             {
                 double elapsed = 0d;
                 return MainThreadDispatcher.EveryFrame(() =>
@@ -87,7 +87,7 @@ namespace UniRx
         /// </summary>
         public static IObservable<long> Interval(TimeSpan period)
         {
-            return Rx.Create<long>(observer =>
+            return SystemObservable.Create<long>(observer =>
             {
                 double elapsed = 0d;
                 long count = 0L;
@@ -107,7 +107,7 @@ namespace UniRx
         /// <summary>0, 1, 2... once every frame.</summary>
         public static IObservable<long> EveryUpdate()
         {
-            return Rx.Create<long>(observer =>
+            return SystemObservable.Create<long>(observer =>
             {
                 long count = 0L;
                 return MainThreadDispatcher.EveryFrame(() =>
@@ -124,7 +124,7 @@ namespace UniRx
         /// </summary>
         public static IObservable<Unit> FromCoroutine(Func<IEnumerator> coroutine, bool publishEveryYield = false)
         {
-            return Rx.Create<Unit>(observer =>
+            return SystemObservable.Create<Unit>(observer =>
             {
                 var dispatcher = MainThreadDispatcher.GetInstance();
                 var running = dispatcher.StartCoroutine(RunCoroutine(coroutine(), observer, publishEveryYield));

@@ -2,7 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reactive.Disposables;
-using Rx = System.Reactive.Linq.Observable;
+using SystemObservable = System.Reactive.Linq.Observable;
 
 namespace UniRx
 {
@@ -22,7 +22,7 @@ namespace UniRx
         public static IObservable<TProperty> ObserveEveryValueChanged<TSource, TProperty>(this TSource source, Func<TSource, TProperty> propertySelector, FrameCountType frameCountType = FrameCountType.Update)
             where TSource : class
         {
-            return Rx.Create<TProperty>(observer =>
+            return SystemObservable.Create<TProperty>(observer =>
             {
                 var engineObject = source as UnityEngine.Object;
                 bool isEngineObject = !ReferenceEquals(engineObject, null);

@@ -19,7 +19,6 @@ namespace UnityEngine
         English = 10,
         Japanese = 22,
         Korean = 23,
-        Unknown = 42,
     }
 
     /// <summary>The phone: platform Android; persistentDataPath is the folder the host chose in EngineHost.Reset.</summary>
@@ -53,6 +52,12 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1080;
         public static int height { get; private set; } = 1920;
+
+        internal static void Reset()
+        {
+            width = 1080;
+            height = 1920;
+        }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

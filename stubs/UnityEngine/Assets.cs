@@ -29,10 +29,9 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
 
         /// <summary>pivot is relative to the rect (0..1), as Unity's argument; the property holds pixels.</summary>
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             return new Sprite
             {
@@ -40,24 +39,12 @@ namespace UnityEngine
                 texture = texture,
                 rect = rect,
                 pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                pixelsPerUnit = pixelsPerUnit,
             };
         }
     }
 
     public class Material : Object
     {
-        public Material()
-        {
-        }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            color = source.color;
-        }
-
-        public Color color { get; set; } = Color.white;
     }
 
     public class Font : Object
@@ -78,10 +65,6 @@ namespace UnityEngine
 
         public string text { get; private set; } = "";
 
-        public byte[] bytes
-        {
-            get { return System.Text.Encoding.UTF8.GetBytes(text); }
-        }
     }
 
     /// <summary>A data asset; Resources loads one from JSON with JsonUtility's field rules.</summary>

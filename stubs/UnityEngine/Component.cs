@@ -23,12 +23,6 @@ namespace UnityEngine
             get { return owner.transform; }
         }
 
-        public string tag
-        {
-            get { return owner.tag; }
-            set { owner.tag = value; }
-        }
-
         internal override string GetName()
         {
             return owner != null ? owner.name : base.GetName();
@@ -44,11 +38,6 @@ namespace UnityEngine
             {
                 base.SetName(value);
             }
-        }
-
-        public bool CompareTag(string value)
-        {
-            return owner.CompareTag(value);
         }
 
         public T GetComponent<T>()

@@ -59,7 +59,7 @@ namespace UnityEngine
                 case WaitForSeconds _:
                     return Time.time >= resumeTime;
                 case WaitForSecondsRealtime _:
-                    return Time.unscaledTime >= resumeTime;
+                    return Time.realtimeSinceStartup >= resumeTime;
                 case Coroutine other:
                     return other.Finished;
                 case AsyncOperation operation:
@@ -118,7 +118,7 @@ namespace UnityEngine
                 }
                 else if (yielded is WaitForSecondsRealtime realtime)
                 {
-                    resumeTime = Time.unscaledTime + realtime.waitTime;
+                    resumeTime = Time.realtimeSinceStartup + realtime.waitTime;
                 }
                 return;
             }

@@ -70,11 +70,6 @@ namespace UnityEngine
             Write(LogType.Log, message?.ToString() ?? "Null");
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogFormat(string format, params object[] args)
         {
             Write(LogType.Log, string.Format(format, args));
@@ -85,19 +80,9 @@ namespace UnityEngine
             Write(LogType.Warning, message?.ToString() ?? "Null");
         }
 
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            Write(LogType.Warning, string.Format(format, args));
-        }
-
         public static void LogError(object message)
         {
             Write(LogType.Error, message?.ToString() ?? "Null");
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
         }
 
         public static void LogErrorFormat(string format, params object[] args)

@@ -9,8 +9,9 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
     /// <summary>
-    /// Drives the stand-in engine: a host (the player or a test) resets the world, registers scene builders
-    /// and prefabs, and runs frames. The engine's state is static, as Unity's is.
+    /// Drives the stand-in engine: a host (the player or a test) resets the world (Reset first: it chooses
+    /// persistentDataPath), registers scene builders and prefabs, and runs frames. The engine's state is static,
+    /// as Unity's is.
     /// </summary>
     public static class EngineHost
     {
@@ -23,6 +24,11 @@ namespace UnityEngine
         private static TimeSpan lastFrameClock;
         private static int holdDepth;
         private static string resourcesRoot;
+
+        static EngineHost()
+        {
+            SceneManager.Reset();
+        }
 
         /// <summary>Raised first by Reset, so libraries clear their static state (tween lists, schedulers...).</summary>
         public static event Action Resetting;
@@ -71,6 +77,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Debug.Reset();
+            Screen.Reset();
             GUI.Reset();
             Resources.ClearCache();
             Application.Reset(persistentDataPath ?? Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid().ToString("N")));
@@ -164,7 +171,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends OnApplicationQuit to every active and enabled behaviour, then destroys every object with callbacks.</summary>
+        /// <summary>Sends OnApplicationQuit to every active and enabled behaviour, destroys every object with callbacks, and saves PlayerPrefs.</summary>
         public static void Quit()
         {
             foreach (var behaviour in LiveBehaviours())
@@ -176,11 +183,12 @@ namespace UnityEngine
             }
             foreach (var gameObject in GameObjects.ToArray())
             {
-                if (gameObject.transform.parent == null)
+                if (gameObject && gameObject.transform.parent == null)
                 {
                     DestroyNow(gameObject);
                 }
             }
+            PlayerPrefs.Save();
         }
 
         /// <summary>Presses the IMGUI button labelled text in the next OnGUI pass (GUI.Button/GUILayout.Button return true once).</summary>
@@ -246,7 +254,7 @@ namespace UnityEngine
                 }
                 foreach (var behaviour in waiting)
                 {
-                    if (behaviour.Started || !behaviour.EnableCalled || behaviour.IsDestroyed)
+                    if (behaviour.Started || !behaviour.EnableCalled || behaviour.IsDestroyed || IsBeingDestroyed(behaviour))
                     {
                         continue;
                     }
@@ -258,6 +266,20 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        /// <summary>True when a Destroy due this frame targets the behaviour or its object (it gets no Start, as in Unity).</summary>
+        private static bool IsBeingDestroyed(MonoBehaviour behaviour)
+        {
+            foreach (var entry in pendingDestroys)
+            {
+                if (entry.Value <= Time.time && (entry.Key == behaviour
+                    || (entry.Key is GameObject target && behaviour.transform.IsChildOf(target.transform))))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static void ResumeCoroutines(bool endOfFrame)

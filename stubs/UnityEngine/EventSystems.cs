@@ -45,7 +45,7 @@ namespace UnityEngine.EventSystems
         void OnEndDrag(PointerEventData eventData);
     }
 
-    /// <summary>Data of an event; a handler may mark it used.</summary>
+    /// <summary>Data of an event.</summary>
     public class BaseEventData
     {
         /// <summary>eventSystem: the sending event system (the stand-in's dispatcher passes null).</summary>
@@ -53,30 +53,15 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        public bool used { get; private set; }
-
-        public void Use()
-        {
-            used = true;
-        }
     }
 
     /// <summary>A pointer event: screen positions in pixels and the objects the pointer pressed, entered or drags.</summary>
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left,
-            Right,
-            Middle,
-        }
-
         public PointerEventData(object eventSystem) : base(eventSystem)
         {
         }
 
-        public int pointerId { get; set; }
-        public InputButton button { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }

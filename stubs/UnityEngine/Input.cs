@@ -94,11 +94,6 @@ namespace UnityEngine
             return button == 0 && frameMouseButton && !previousMouseButton;
         }
 
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && !frameMouseButton && previousMouseButton;
-        }
-
         public static int touchCount
         {
             get { return touches.Length; }

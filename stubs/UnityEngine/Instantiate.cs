@@ -146,7 +146,10 @@ namespace UnityEngine
             return fields;
         }
 
-        /// <summary>The kinds of values Unity serializes: primitives, strings, enums, engine objects and structs, [Serializable] types, arrays and lists of them.</summary>
+        /// <summary>
+        /// The kinds of values Unity serializes: primitives, strings, enums, engine objects and structs, [Serializable]
+        /// types outside the .NET library (so not object, DateTime or BigInteger), arrays and lists of them.
+        /// </summary>
         internal static bool IsSerializable(Type type)
         {
             if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || typeof(Object).IsAssignableFrom(type))
@@ -161,7 +164,8 @@ namespace UnityEngine
             {
                 return type.GetGenericTypeDefinition() == typeof(List<>) && IsSerializable(type.GetGenericArguments()[0]);
             }
-            if (typeof(Delegate).IsAssignableFrom(type) || type.IsInterface || type.IsAbstract)
+            if (typeof(Delegate).IsAssignableFrom(type) || type.IsInterface || type.IsAbstract
+                || type.Namespace == "System" || (type.Namespace ?? "").StartsWith("System."))
             {
                 return false;
             }

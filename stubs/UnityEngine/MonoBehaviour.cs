@@ -27,13 +27,6 @@ namespace UnityEngine
             EngineHost.RefreshBehaviour(this);
         }
 
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
-
         /// <summary>Runs the routine to its first yield now, then resumes it each frame.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {

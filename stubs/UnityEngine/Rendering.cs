@@ -7,10 +7,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public Material material { get; set; }
-        public Material sharedMaterial { get; set; }
     }
 
     public class SpriteRenderer : Renderer
@@ -30,21 +26,11 @@ namespace UnityEngine
 
         public bool loop { get; set; }
 
-        public int positionCount
-        {
-            get { return points.Length; }
-            set { System.Array.Resize(ref points, value); }
-        }
-
         public void SetPositions(Vector3[] positions)
         {
             points = (Vector3[])positions.Clone();
         }
 
-        public Vector3 GetPosition(int index)
-        {
-            return points[index];
-        }
     }
 
     /// <summary>
@@ -54,12 +40,11 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
 
         /// <summary>The first enabled camera tagged "MainCamera" on an active object.</summary>
         public static Camera main
         {
-            get { return allCameras.FirstOrDefault(camera => camera.CompareTag("MainCamera")); }
+            get { return allCameras.FirstOrDefault(camera => camera.gameObject.CompareTag("MainCamera")); }
         }
 
         public static Camera[] allCameras
@@ -129,8 +114,6 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
-        public Vector2 offset { get; set; }
     }
 }
 
@@ -140,7 +123,6 @@ namespace UnityEngine.Rendering
     public sealed class SortingGroup : Behaviour
     {
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
     }
 
     /// <summary>The phone's start-up splash, already over.</summary>

@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
     {
         public string Name;
         public int Handle;
-        public int BuildIndex;
         public bool IsLoaded;
         public readonly List<GameObject> Roots = new List<GameObject>();
     }
@@ -42,19 +41,9 @@ namespace UnityEngine.SceneManagement
             get { return data != null && data.IsLoaded; }
         }
 
-        public int buildIndex
-        {
-            get { return data?.BuildIndex ?? -1; }
-        }
-
         public int handle
         {
             get { return data?.Handle ?? 0; }
-        }
-
-        public int rootCount
-        {
-            get { return data?.Roots.Count ?? 0; }
         }
 
         public bool IsValid()
@@ -81,7 +70,7 @@ namespace UnityEngine.SceneManagement
     /// </summary>
     public static class SceneManager
     {
-        /// <summary>Builders by scene name, in registration order (the build index).</summary>
+        /// <summary>Builders by scene name (the host's build settings).</summary>
         internal static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>();
         private static readonly List<SceneData> loadedScenes = new List<SceneData>();
         private static readonly List<SceneOperation> operations = new List<SceneOperation>();
@@ -90,7 +79,6 @@ namespace UnityEngine.SceneManagement
         private static SceneData buildingScene;
         private static int lastHandle;
 
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
 
         private sealed class SceneOperation : AsyncOperation
@@ -111,15 +99,14 @@ namespace UnityEngine.SceneManagement
             loadedScenes.Clear();
             operations.Clear();
             buildingScene = null;
-            dontDestroyOnLoadScene = new SceneData { Name = "DontDestroyOnLoad", Handle = --lastHandle, BuildIndex = -1, IsLoaded = true };
+            dontDestroyOnLoadScene = new SceneData { Name = "DontDestroyOnLoad", Handle = --lastHandle, IsLoaded = true };
             activeScene = NewScene("Untitled");
             activeScene.IsLoaded = true;
         }
 
         private static SceneData NewScene(string name)
         {
-            var names = Builders.Keys.ToList();
-            var scene = new SceneData { Name = name, Handle = ++lastHandle, BuildIndex = names.IndexOf(name) };
+            var scene = new SceneData { Name = name, Handle = ++lastHandle };
             loadedScenes.Add(scene);
             return scene;
         }
@@ -281,7 +268,6 @@ namespace UnityEngine.SceneManagement
             {
                 activeScene = scene;
             }
-            sceneLoaded?.Invoke(new Scene(scene), mode);
         }
 
         /// <summary>Destroys the scene's root objects (with OnDisable/OnDestroy) and raises sceneUnloaded.</summary>

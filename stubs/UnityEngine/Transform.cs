@@ -116,14 +116,7 @@ namespace UnityEngine
 
         private List<Transform> Siblings
         {
-            get
-            {
-                if (parentTransform != null)
-                {
-                    return parentTransform.Children;
-                }
-                return null;
-            }
+            get { return parentTransform?.Children; }
         }
 
         public int GetSiblingIndex()
@@ -151,11 +144,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         /// <summary>Finds a descendant by a path of child names separated by '/'.</summary>
@@ -242,21 +230,6 @@ namespace UnityEngine
             get { return parentTransform != null ? Vector3.Scale(parentTransform.lossyScale, localScaleValue) : localScaleValue; }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
         /// <summary>Local point to world point.</summary>
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -272,11 +245,6 @@ namespace UnityEngine
             return new Vector3(Divide(unrotated.x, localScaleValue.x), Divide(unrotated.y, localScaleValue.y), Divide(unrotated.z, localScaleValue.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
         /// <summary>Rotates by Euler angles in degrees, in local space.</summary>
         public void Rotate(Vector3 eulers)
         {
@@ -288,10 +256,6 @@ namespace UnityEngine
             Rotate(new Vector3(x, y, z));
         }
 
-        public void Translate(Vector3 translation)
-        {
-            position += rotation * translation;
-        }
     }
 
     /// <summary>
@@ -365,25 +329,5 @@ namespace UnityEngine
             localZ = value.z;
         }
 
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            Rect parentRect = ParentRect;
-            Vector2 delta = sizeDelta;
-            if (axis == Axis.Horizontal)
-            {
-                delta.x = size - parentRect.width * (anchorMax.x - anchorMin.x);
-            }
-            else
-            {
-                delta.y = size - parentRect.height * (anchorMax.y - anchorMin.y);
-            }
-            sizeDelta = delta;
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical,
-        }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for UniRx's UniRx.Triggers.ObservableUpdateTrigger and the UpdateAsObservable extension.
 using System;
 using UnityEngine;
-using Rx = System.Reactive.Linq.Observable;
+using SystemObservable = System.Reactive.Linq.Observable;
 
 namespace UniRx.Triggers
 {
@@ -28,7 +28,7 @@ namespace UniRx.Triggers
         {
             if (component == null || component.gameObject == null)
             {
-                return Rx.Empty<Unit>();
+                return SystemObservable.Empty<Unit>();
             }
             return GetOrAddComponent<ObservableUpdateTrigger>(component.gameObject).UpdateAsObservable();
         }
