@@ -75,10 +75,10 @@ namespace TelvaBex.PandaInu
 				}
 
 				BigInteger dev = BigInteger.Pow(Place, i - 1);
-				double number = (double)(index / dev)  / Place;
+				BigInteger number = index / dev;
 
-				long a = (long)number;
-				long b = (long)((number * Place) - a * Place);
+				long a = (long)(number / Place);
+				long b = (long)(number % Place);
 
 				str = $"{a}{NumberUnits[i]}{b:D4}{NumberUnits[i - 1]}";
 				break;

@@ -33,6 +33,14 @@ namespace PandaInu.Tests
         }
 
         [Fact]
+        public void UnitValueShowsTheTopTwoUnitsExactly()
+        {
+            Assert.Equal("9999", Utility.ToUnitValueString(9999));
+            Assert.Equal("1万0049", Utility.ToUnitValueString(10049));
+            Assert.Equal("12億3456万", Utility.ToUnitValueString(BigInteger.Parse("1234567890")).Substring(0, 8));
+        }
+
+        [Fact]
         public void LoadTrackerAveragesRegisteredScenesAndKeepsLoadTimes()
         {
             var tracker = new SceneLoadTracker();
