@@ -57,9 +57,14 @@ namespace PandaInu.Player
 
         private static T Dialogue<T>(string name, DialogueManager.AnimationType animationType) where T : DialogueBase
         {
+            return (T)Dialogue(name, typeof(T), animationType);
+        }
+
+        private static DialogueBase Dialogue(string name, Type type, DialogueManager.AnimationType animationType)
+        {
             Wire.BeginScene();
             var root = Wire.Make(name, null, typeof(CanvasGroup));
-            return Wire.Set(root.AddComponent<T>(), "animationType", animationType);
+            return Wire.Set((DialogueBase)root.AddComponent(type), "animationType", animationType);
         }
 
         private static GameObject Plain(string name, params Type[] components)
@@ -353,9 +358,27 @@ namespace PandaInu.Player
             foreach (var name in new[] { "ClothesNode", "FriendNode" })
             {
                 var node = Plain(name, typeof(ClothesNode));
-                var button = Wire.Make<ExpansionButton>("button", node.transform);
-                Wire.Set(node.GetComponent<ClothesNode>(), "button", button, "buttonText", Wire.Make<TextMeshProUGUI>("buttonText", button.transform),
-                    "adRewardButton", Expansion(node.transform, "adRewardButton", "button_ad_skip"), "tapArea", Wire.Make("tapArea", node.transform, typeof(Image)));
+                var off = Wire.Make("clothesDataOff", node.transform);
+                var on = Wire.Make("clothesDataOn", node.transform);
+                on.SetActive(false);
+                var levelUp = Wire.Make("levelUpData", node.transform);
+                var delivery = Wire.Make("deliveryTimer", node.transform);
+                Label(on.transform, "tapLabel", "clothes_tap");
+                Label(on.transform, "autoLabel", "clothes_auto");
+                Label(delivery.transform, "deliveringLabel", "clothes_delivering");
+                var button = Wire.Make<ExpansionButton>("button", levelUp.transform);
+                Wire.Set(node.GetComponent<ClothesNode>(),
+                    "button", button, "buttonText", Wire.Make<TextMeshProUGUI>("buttonText", button.transform),
+                    "tapArea", Wire.Make("tapArea", node.transform, typeof(Image)),
+                    "clothesLevelText", Label(node.transform, "clothesLevelText", "clothes_level"),
+                    "levelMaxText", Disabled(Label(node.transform, "levelMaxText", "clothes_level_max")),
+                    "clothesDataOff", off, "status", Wire.Make<TextMeshProUGUI>("status", off.transform),
+                    "notHaveText", Label(off.transform, "notHaveText", "clothes_not_have"),
+                    "clothesDataOn", on, "explanationData_1", Wire.Make<TextMeshProUGUI>("explanationData_1", on.transform),
+                    "explanationData_2", Wire.Make<TextMeshProUGUI>("explanationData_2", on.transform),
+                    "levelUpData", levelUp, "priceIcon", Wire.Make<Image>("priceIcon", levelUp.transform), "priceText", Wire.Make<TextMeshProUGUI>("priceText", levelUp.transform),
+                    "deliveryTimer", delivery, "deliveryTimeText", Wire.Make<TextMeshProUGUI>("deliveryTimeText", delivery.transform),
+                    "adRewardButton", Expansion(delivery.transform, "adRewardButton", "button_ad_skip"));
                 Save(node);
             }
             var clothes = Dialogue<ClothesMenuControl>("ClothesDialogue", DialogueManager.AnimationType.Menu);
@@ -363,10 +386,14 @@ namespace PandaInu.Player
                 "itemButtonData", ButtonData("button_level_up", "button_level_up", "button_buy", "button_buy"));
             Save(clothes);
 
-            var friend = Dialogue<FriendMenuControl>("FriendDialogue", DialogueManager.AnimationType.Menu);
-            Wire.Set(friend, "friendNodePrefab", Get("FriendNode"), "adRewardDialoguePrefab", Get("AdRewardDialogue"),
-                "itemButtonData", ButtonData("button_level_up", "button_level_up", "button_make", "button_make"));
-            Save(friend);
+            var friendType = Wire.GameType("TelvaBex.PandaInu.FriendMenuControl");
+            var friend = friendType == null ? null : Dialogue("FriendDialogue", friendType, DialogueManager.AnimationType.Menu);
+            if (friend != null)
+            {
+                Wire.Set(friend, "friendNodePrefab", Get("FriendNode"), "adRewardDialoguePrefab", Get("AdRewardDialogue"),
+                    "itemButtonData", ButtonData("button_level_up", "button_level_up", "button_make", "button_make"));
+                Save(friend);
+            }
 
             var iapNode = Plain("IAPItemNode", typeof(IAPItemNode));
             var iapButton = Wire.Make<ExpansionButton>("button", iapNode.transform);
@@ -379,7 +406,12 @@ namespace PandaInu.Player
                 "itemButtonData", ButtonData("shop_button_buy", "shop_button_purchased", "shop_button_on", "shop_button_off"));
             Save(shop);
 
-            var memo = Dialogue<GameMenuControl>("MemoDialogue", DialogueManager.AnimationType.Menu);
+            var memoType = Wire.GameType("TelvaBex.PandaInu.GameMenuControl");
+            if (memoType == null)
+            {
+                return;
+            }
+            var memo = Dialogue("MemoDialogue", memoType, DialogueManager.AnimationType.Menu);
             Wire.Set(memo,
                 "settingButton", Expansion(memo.transform, "settingButton", "memo_setting"),
                 "recordButton", Expansion(memo.transform, "recordButton", "memo_record"),

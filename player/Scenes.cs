@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Kakera;
 using TelvaBex;
 using TelvaBex.KataKoto;
+using TelvaBex.MobileUtility;
 using TelvaBex.PandaInu;
 using TMPro;
 using UnityEngine;
@@ -87,7 +88,7 @@ namespace PandaInu.Player
                 Wire.Set(dialogueManager, layer + "Canvas", canvas, "dialogueContent" + suffix + "UI", content.transform);
             }
             var camera = Wire.Make<Camera>("Main Camera");
-            camera.tag = "MainCamera";
+            camera.gameObject.tag = "MainCamera";
             camera.transform.position = new Vector3(0f, 0f, -10f);
             camera.gameObject.AddComponent<AudioListener>();
             camera.gameObject.AddComponent<CameraScaleControl>();
@@ -193,12 +194,16 @@ namespace PandaInu.Player
                 "tutorialDialogue", Prefabs.Get("TutorialDialogue"));
 
             // Menu bar: one button per menu, each with its localized label.
-            var menu = Wire.Make<MultipleButtonsChecker>("MultipleButtonsChecker");
+            var menuType = Wire.GameType("TelvaBex.PandaInu.MultipleButtonsChecker");
+            var menu = menuType == null ? null : Wire.Make("MultipleButtonsChecker", null, menuType).GetComponent(menuType);
             foreach (var (field, key) in new[] { ("homeButton", "menu_home"), ("clothesButton", "menu_clothes"), ("friendButton", "menu_friend"), ("shopButton", "menu_shop"), ("memoButton", "menu_memo") })
             {
                 var button = Wire.Make<ExpansionButton>(field, menuBar.transform);
                 Prefabs.Label(button.transform, field + "Label", key);
-                Wire.Set(menu, field, button);
+                if (menu != null)
+                {
+                    Wire.Set(menu, field, button);
+                }
             }
 
             var screenPoints = Wire.Make<ScreenOverPoint>("ScreenOverPoint");

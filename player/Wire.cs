@@ -6,6 +6,7 @@ using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace PandaInu.Player
 {
@@ -22,6 +23,12 @@ namespace PandaInu.Player
 
         /// <summary>The roots made since the last BeginScene, searched for the scene's own behaviours.</summary>
         private static readonly List<GameObject> sceneRoots = new List<GameObject>();
+
+        /// <summary>A class of the game by full name; null while the game project leaves its file out of the build.</summary>
+        public static Type GameType(string fullName)
+        {
+            return typeof(TelvaBex.GameStarter).Assembly.GetType(fullName);
+        }
 
         /// <summary>Starts a new scene or prefab: references to game behaviours are looked up among its objects only.</summary>
         public static void BeginScene()
