@@ -125,18 +125,17 @@ namespace TelvaBex.PandaInu
                 {
                     boostEffect = Instantiate(boostEffectPrefab, targetTransform);
                 }
-                boostEffect.SetActive(isActiveBoost);
+                boostEffect.SetActive(isActiveBoost || SingletonMonoBehaviour<GameRulesData>.Instance.IsActiveAdBoost.Value);
             }).AddTo(this);
 
-            // Whichever flag changed last sets the shared effect's visibility, so this one can
-            // hide the effect while a normal boost is still on.
+            // Either boost keeps the shared effect shown.
             SingletonMonoBehaviour<GameRulesData>.Instance.IsActiveAdBoost.Subscribe(isActiveAdBoost =>
             {
                 if (boostEffect == default)
                 {
                     boostEffect = Instantiate(boostEffectPrefab, targetTransform);
                 }
-                boostEffect.SetActive(isActiveAdBoost);
+                boostEffect.SetActive(isActiveAdBoost || SingletonMonoBehaviour<GameRulesData>.Instance.IsActiveBoost.Value);
             }).AddTo(this);
         }
 

@@ -28,7 +28,7 @@ namespace TelvaBex.PandaInu
 
         public void LocalizeRepositoryLoad(SaveData saveData)
         {
-            LanguageType = SystemLanguage.Japanese;
+            LanguageType = System.Enum.TryParse(saveData.languageType, out SystemLanguage saved) ? saved : SystemLanguage.Japanese;
         }
         public void LocalizeRepositorySave(SaveData saveData)
         {

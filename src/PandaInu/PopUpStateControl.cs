@@ -271,7 +271,6 @@ namespace TelvaBex.PandaInu
                     }
                 case (int)TutorialIndex.WordBallEmpty:
                     {
-                        isRequestShowTutorialLayer = true;
                         if (GameData.Instance.WordBallEmptyCount > GameData.Instance.Storage.tutorialWordBallEmptyCount)
                         {
                             isRequestShowTutorialLayer = true;

@@ -238,7 +238,7 @@ namespace TelvaBex.PandaInu
             float diff = value2 - value1;
 
             // 回転の差分が９０度超すことはないので無視
-            if (diff > 90f || diff < -90f) return angle;
+            if (diff > 90f || diff < -90f) return rotationTarget.transform.rotation.eulerAngles;
 
             // 回転データを更新
             angle.z = rearrangingData.rotateSpeed * diff;
@@ -263,7 +263,7 @@ namespace TelvaBex.PandaInu
                 }
             }
 
-            // The returned Euler is only a proposal. The caller decides whether to apply it.
+            // The callers apply the returned Euler as the target's rotation.
             rotationTarget.transform.Rotate(-angle);
 
             return resultEuler;

@@ -194,8 +194,8 @@ namespace TelvaBex.PandaInu
 				this.selectRoomNumber = buttonNumber;
 				if (buttonNumber < 0)
 				{
-					// The flag stays true here and is cleared only by PickerOnFailure or a
-					// successful LoadRoomTexture.
+					// The flag stays true here and is cleared by PickerOnFailure or when
+					// LoadRoomTexture ends, loaded or not.
 					unimgpicker.Show(
 						"Select Image",
 						"outputfilename",
@@ -290,6 +290,7 @@ namespace TelvaBex.PandaInu
 					Destroy(roomSpriteTemp);
 				}
 
+				SingletonMonoBehaviour<GameData>.Instance.IsLoadRoomTexture = false;
 				if (www.isHttpError || www.isNetworkError)
 				{
 					Debug.LogError($"isHttpError = {www.isHttpError} : isNetworkError = {www.isNetworkError}");
@@ -312,8 +313,6 @@ namespace TelvaBex.PandaInu
 
 					roomPoint.SetRoomOriginScale(roomOriginScale);
 					roomPoint.SetRoomSprite(roomSpriteTemp);
-
-					SingletonMonoBehaviour<GameData>.Instance.IsLoadRoomTexture = false;
 
 					// Runs after the load because selectRoomNumber was already set to -1 when the
 					// picker opened; the camera-roll frame is highlighted only once an image

@@ -314,7 +314,7 @@ namespace TelvaBex.PandaInu
                     float appearRate = SingletonMonoBehaviour<GameData>.Instance.GetFantasyTapAppearEffectRate() / 100.0f;
                     if (UnityEngine.Random.Range(0, 1.0f) <= appearRate)
                     {
-                        if (fantasyStateControl.GetDreamState() == FantasyStateControl.FantasyState.Out)
+                        if (fantasyStateControl.GetDreamState() == FantasyStateControl.FantasyState.WaitAppear)
                         {
                             SingletonMonoBehaviour<GameRulesData>.Instance.IsActiveDreamTapAppear = true;
                         }
@@ -454,7 +454,7 @@ namespace TelvaBex.PandaInu
             if (wordBall == null) { return; }
 
             int didvision = 10;
-            var resumeCalcBase = (int)SingletonMonoBehaviour<GameData>.Instance.Storage.resumeWordBallRate* didvision;
+            var resumeCalcBase = (int)(SingletonMonoBehaviour<GameData>.Instance.Storage.resumeWordBallRate* didvision);
             // Integer math on BigInteger: the rate is scaled by 10, truncated to int, then divided
             // by 10 again, so one decimal place of resumeWordBallRate survives. Example: rate 1.55
             // gives base 15, and a production of 200 yields 200*15/10 = 300.
