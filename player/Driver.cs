@@ -251,7 +251,18 @@ namespace PandaInu.Player
             Step();
             Input.SetTouches();
             Step();
+            Settle();
             return true;
+        }
+
+        /// <summary>Runs frames (a second at most) while a menu or pop-up is still sliding or fading.</summary>
+        private void Settle()
+        {
+            var manager = UnityEngine.Object.FindObjectOfType<DialogueManager>();
+            for (int frame = 0; frame < 30 && manager != null && manager.IsAnimation.Value; frame++)
+            {
+                Step();
+            }
         }
 
         /// <summary>A finger goes down at the screen point, on the named object if given (pointer events go there).</summary>
@@ -317,6 +328,7 @@ namespace PandaInu.Player
             Step();
             Input.SetTouches();
             Step();
+            Settle();
         }
 
         /// <summary>One finger on the screen (a phone's touch also moves the mouse the game reads).</summary>
@@ -393,7 +405,9 @@ namespace PandaInu.Player
                 || gameObject.GetComponent<FantasyBalloon>() != null)
                 .GroupBy(gameObject => Plain(gameObject.name))
                 .Select(group => group.Count() > 1 ? group.Key + " x" + group.Count() : group.Key + Placement(group.First()));
-            output.AppendLine("world: " + string.Join(", ", world));
+            var room = UnityEngine.Object.FindObjectOfType<RoomControl>();
+            var roomSprite = room != null ? (Wire.Get(room, "roomSprite") as SpriteRenderer)?.sprite : null;
+            output.AppendLine("world: " + (roomSprite != null ? "room " + roomSprite.name + ", " : "") + string.Join(", ", world));
             var names = new Dictionary<string, int>();
             var buttons = new List<string>();
             foreach (var gameObject in Reachable().Where(Tappable))
@@ -425,8 +439,9 @@ namespace PandaInu.Player
             {
                 return "";
             }
-            return string.Format(CultureInfo.InvariantCulture, " at ({0:0.00}, {1:0.00}) scale {2:0.00} angle {3:0}",
-                parent.position.x, parent.position.y, parent.localScale.x, parent.eulerAngles.z);
+            var body = ((Anima2D.SpriteMeshInstance[])Wire.Get(gameObject.GetComponent<AnimationControl>(), "bodyMeshes")).FirstOrDefault(mesh => mesh != null && mesh.spriteMesh != null);
+            return string.Format(CultureInfo.InvariantCulture, " at ({0:0.00}, {1:0.00}) scale {2:0.00} angle {3:0}{4}",
+                parent.position.x, parent.position.y, parent.localScale.x, parent.eulerAngles.z, body != null ? " wearing " + body.spriteMesh.name : "");
         }
 
         /// <summary>An object a tap does something on: an enabled button, or an enabled click or down handler.</summary>

@@ -55,16 +55,12 @@ namespace PandaInu.Player
             return button;
         }
 
+        /// <summary>A dialogue root: RectTransform, CanvasGroup and the dialogue's class with its animation type.</summary>
         private static T Dialogue<T>(string name, DialogueManager.AnimationType animationType) where T : DialogueBase
-        {
-            return (T)Dialogue(name, typeof(T), animationType);
-        }
-
-        private static DialogueBase Dialogue(string name, Type type, DialogueManager.AnimationType animationType)
         {
             Wire.BeginScene();
             var root = Wire.Make(name, null, typeof(CanvasGroup));
-            return Wire.Set((DialogueBase)root.AddComponent(type), "animationType", animationType);
+            return Wire.Set(root.AddComponent<T>(), "animationType", animationType);
         }
 
         private static GameObject Plain(string name, params Type[] components)
@@ -256,6 +252,8 @@ namespace PandaInu.Player
             var storyGroup = Wire.Make<HorizontalLayoutGroup>("moveContent", story.transform);
             Wire.Set(story, "storyItemNodePrefab", Get("StoryItemNode"), "layoutGroup", storyGroup, "moveContent", storyGroup.GetComponent<RectTransform>(),
                 "targetParent", storyGroup.transform, "closeButton", Expansion(story.transform, "closeButton", "button_close"));
+            Wire.Set(Wire.Make<HorizontalScroll>("triggerObject", story.transform), "content", storyGroup.GetComponent<RectTransform>());
+            Wire.Set(story, "triggerObject", story.transform.Find("triggerObject").gameObject);
             Save(story);
 
             var howtoNode = Plain("HowtoItemNode", typeof(HowtoItemNode));
@@ -267,6 +265,7 @@ namespace PandaInu.Player
             var howtoGroup = Wire.Make<HorizontalLayoutGroup>("moveContent", howto.transform);
             Wire.Set(howto, "howtoNodePrefab", Get("HowtoItemNode"), "layoutGroup", howtoGroup, "moveContent", howtoGroup.GetComponent<RectTransform>(),
                 "targetParent", howtoGroup.transform, "closeButton", Expansion(howto.transform, "closeButton", "button_close"));
+            Wire.Set(howto, "triggerObject", Wire.Set(Wire.Make<HorizontalScroll>("triggerObject", howto.transform), "content", howtoGroup.GetComponent<RectTransform>()).gameObject);
             Save(howto);
 
             var confirm = Dialogue<LanguageConfirmDialogue>("LanguageConfirmDialogue", DialogueManager.AnimationType.Dialogue);
@@ -299,8 +298,8 @@ namespace PandaInu.Player
             Save(charaPoint);
             var friendPoint = Instantiate(charaPoint, "FriendPoint");
             Save(friendPoint);
-            Save(Plain("RearrangingCharaNode", typeof(Image), typeof(RearrangingCharaNode)));
-            Save(Plain("RearrangingFriendNode", typeof(Image), typeof(RearrangingFriendNode)));
+            Save(Node<RearrangingCharaNode>("RearrangingCharaNode", "charaSelectButton"));
+            Save(Node<RearrangingFriendNode>("RearrangingFriendNode", "friendSelectButton"));
             var upperLimit = Plain("UpperLimitPopUp", typeof(CanvasGroup));
             Save(upperLimit);
             var roomPoint = Plain("RoomPoint", typeof(RoomPoint));
@@ -309,8 +308,8 @@ namespace PandaInu.Player
                 "tapPoint", Wire.Make("tapPoint", roomOrigin.transform));
             Save(roomPoint);
             Save(Plain("RoomPointCover", typeof(SpriteRenderer)));
-            Save(Plain("RearrangingRoomNode", typeof(Image), typeof(RearrangingRoomNode)));
-            Save(Plain("RearrangingCameraRollNode", typeof(Image), typeof(RearrangingRoomNode)));
+            Save(Node<RearrangingRoomNode>("RearrangingRoomNode", "roomSelectButton"));
+            Save(Node<RearrangingRoomNode>("RearrangingCameraRollNode", "cameraRollButton"));
             Save(Plain("RoomLayer"));
 
             var dialogue = Dialogue<RearrangingDialogueControl>("RearrangingDialogue", DialogueManager.AnimationType.None);
@@ -342,6 +341,14 @@ namespace PandaInu.Player
                 "okButton", Expansion(dialogue.transform, "okButton", "button_ok"),
                 "resetButton", Expansion(dialogue.transform, "resetButton", "layout_reset"));
             Save(dialogue);
+        }
+
+        /// <summary>A layout editor list node whose select button is named buttonName (the name tap takes).</summary>
+        private static GameObject Node<T>(string name, string buttonName) where T : MonoBehaviour
+        {
+            var node = Plain(name, typeof(Image), typeof(T));
+            Wire.Set(node.GetComponent<T>(), "selectButton", Wire.Make<ExpansionButton>(buttonName, node.transform));
+            return node;
         }
 
         private static GameObject Instantiate(GameObject original, string name)
@@ -386,14 +393,10 @@ namespace PandaInu.Player
                 "itemButtonData", ButtonData("button_level_up", "button_level_up", "button_buy", "button_buy"));
             Save(clothes);
 
-            var friendType = Wire.GameType("TelvaBex.PandaInu.FriendMenuControl");
-            var friend = friendType == null ? null : Dialogue("FriendDialogue", friendType, DialogueManager.AnimationType.Menu);
-            if (friend != null)
-            {
-                Wire.Set(friend, "friendNodePrefab", Get("FriendNode"), "adRewardDialoguePrefab", Get("AdRewardDialogue"),
-                    "itemButtonData", ButtonData("button_level_up", "button_level_up", "button_make", "button_make"));
-                Save(friend);
-            }
+            var friend = Dialogue<FriendMenuControl>("FriendDialogue", DialogueManager.AnimationType.Menu);
+            Wire.Set(friend, "friendNodePrefab", Get("FriendNode"), "adRewardDialoguePrefab", Get("AdRewardDialogue"),
+                "itemButtonData", ButtonData("button_level_up", "button_level_up", "button_make", "button_make"));
+            Save(friend);
 
             var iapNode = Plain("IAPItemNode", typeof(IAPItemNode));
             var iapButton = Wire.Make<ExpansionButton>("button", iapNode.transform);
@@ -406,12 +409,7 @@ namespace PandaInu.Player
                 "itemButtonData", ButtonData("shop_button_buy", "shop_button_purchased", "shop_button_on", "shop_button_off"));
             Save(shop);
 
-            var memoType = Wire.GameType("TelvaBex.PandaInu.GameMenuControl");
-            if (memoType == null)
-            {
-                return;
-            }
-            var memo = Dialogue("MemoDialogue", memoType, DialogueManager.AnimationType.Menu);
+            var memo = Dialogue<GameMenuControl>("MemoDialogue", DialogueManager.AnimationType.Menu);
             Wire.Set(memo,
                 "settingButton", Expansion(memo.transform, "settingButton", "memo_setting"),
                 "recordButton", Expansion(memo.transform, "recordButton", "memo_record"),

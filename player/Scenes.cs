@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Kakera;
 using TelvaBex;
 using TelvaBex.KataKoto;
 using TelvaBex.MobileUtility;
@@ -96,7 +95,7 @@ namespace PandaInu.Player
             {
                 typeof(BGMPlayer), typeof(SEPlayer), typeof(PostSNSManager), typeof(ScreenShotManager), typeof(FirebaseAnalyticsTracker),
                 typeof(LocalNotification), typeof(ElapsedTimeManager), typeof(PauseManager), typeof(TimeScaleManager), typeof(GoogleAdsUtility),
-                typeof(IMobileUtility), typeof(EveryPlayController), typeof(ReviewRequestController), typeof(SetTargetFrameRate),
+                typeof(IMobileUtility), typeof(EveryPlayController), typeof(ReviewRequestController), typeof(SetTargetFrameRate), typeof(GoogleAnalyticsTracker),
             })
             {
                 Wire.Make(type.Name, null, type);
@@ -113,8 +112,11 @@ namespace PandaInu.Player
             var room = Wire.Make<RoomControl>("RoomControl");
             var roomOrigin = Wire.Make("RoomOrigin", world.transform);
             var roomTap = Wire.Make<BoxCollider2D>("roomTapArea", world.transform);
+            // UI sits where a finger on it does not sweep the hearts: the Home UI at the top, the menu bar at the bottom.
             var ui = Wire.Make("HomeUI");
+            ui.transform.position = new Vector3(0f, 3.6f, 0f);
             var menuBar = Wire.Make("MenuBar");
+            menuBar.transform.position = new Vector3(0f, -4.6f, 0f);
 
             var charaParent = Wire.Make("CharaParent", world.transform, typeof(SortingGroup), typeof(SortingGroupSetter));
             var friendParents = new Transform[3];
@@ -194,16 +196,12 @@ namespace PandaInu.Player
                 "tutorialDialogue", Prefabs.Get("TutorialDialogue"));
 
             // Menu bar: one button per menu, each with its localized label.
-            var menuType = Wire.GameType("TelvaBex.PandaInu.MultipleButtonsChecker");
-            var menu = menuType == null ? null : Wire.Make("MultipleButtonsChecker", null, menuType).GetComponent(menuType);
+            var menu = Wire.Make<MultipleButtonsChecker>("MultipleButtonsChecker");
             foreach (var (field, key) in new[] { ("homeButton", "menu_home"), ("clothesButton", "menu_clothes"), ("friendButton", "menu_friend"), ("shopButton", "menu_shop"), ("memoButton", "menu_memo") })
             {
                 var button = Wire.Make<ExpansionButton>(field, menuBar.transform);
                 Prefabs.Label(button.transform, field + "Label", key);
-                if (menu != null)
-                {
-                    Wire.Set(menu, field, button);
-                }
+                Wire.Set(menu, field, button);
             }
 
             var screenPoints = Wire.Make<ScreenOverPoint>("ScreenOverPoint");
@@ -221,7 +219,7 @@ namespace PandaInu.Player
         private static void BuildTestAdmob()
         {
             Wire.BeginScene();
-            Wire.Make<TestAdmob>("TestAdmob");
+            Wire.Make("TestAdmob", null, typeof(TestAdmob), typeof(TestAd));
             Wire.FillScene();
         }
 
@@ -235,6 +233,8 @@ namespace PandaInu.Player
             Prefabs.Button(test.transform, "recordButton", test.Record);
             Prefabs.Button(test.transform, "stopRecordButton", test.StopRecord);
             Prefabs.Button(test.transform, "shareButton", test.ShowSharingModal);
+            var socialWorker = Wire.Make<RunSocialWorker>("socialWorkerButton", test.transform);
+            socialWorker.gameObject.AddComponent<Button>().onClick.AddListener(socialWorker.Run);
             Wire.FillScene();
         }
 

@@ -24,12 +24,6 @@ namespace PandaInu.Player
         /// <summary>The roots made since the last BeginScene, searched for the scene's own behaviours.</summary>
         private static readonly List<GameObject> sceneRoots = new List<GameObject>();
 
-        /// <summary>A class of the game by full name; null while the game project leaves its file out of the build.</summary>
-        public static Type GameType(string fullName)
-        {
-            return typeof(TelvaBex.GameStarter).Assembly.GetType(fullName);
-        }
-
         /// <summary>Starts a new scene or prefab: references to game behaviours are looked up among its objects only.</summary>
         public static void BeginScene()
         {
@@ -139,11 +133,11 @@ namespace PandaInu.Player
 
         private static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
-            for (; type != null && type.Assembly != typeof(MonoBehaviour).Assembly && type.Assembly != typeof(Graphic).Assembly; type = type.BaseType)
+            for (; type != null && type.Assembly != typeof(MonoBehaviour).Assembly; type = type.BaseType)
             {
                 foreach (var field in type.GetFields(InstanceFields))
                 {
-                    bool serialized = field.IsPublic ? !field.IsNotSerialized : field.GetCustomAttribute<SerializeField>() != null;
+                    bool serialized = field.IsPublic ? field.GetCustomAttribute<NonSerializedAttribute>() == null : field.GetCustomAttribute<SerializeField>() != null;
                     if (serialized && !field.IsInitOnly && !field.IsLiteral)
                     {
                         yield return field;

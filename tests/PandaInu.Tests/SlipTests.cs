@@ -112,7 +112,7 @@ namespace PandaInu.Tests
         public void PhotoThatFailsToLoadFreesTheRoomPicker()
         {
             OpenRoomLayout();
-            Driver.Run("tap selectButton[2]");
+            Driver.Run("tap cameraRollButton");
             // The file exists, but its "#" cuts the file URI the loader builds, so the load fails.
             string photo = Path.Combine(SaveFolder, "room#1.png");
             File.WriteAllBytes(photo, new byte[] { 1 });
