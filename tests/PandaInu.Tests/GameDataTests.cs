@@ -249,8 +249,8 @@ namespace PandaInu.Tests
                 Driver.Step();
                 Driver.Run("tap " + button);
                 Driver.Run("tap watchVideoButton");
-                Assert.True(GameRulesData.Instance.IsActiveAdBoost.Value);
-                WaitOnWallClock(() => !GameRulesData.Instance.IsActiveAdBoost.Value);
+                // The reward sets the type at once; the boost's end sets it back.
+                WaitOnWallClock(() => Game.AdBoostType == GameDataStorage.AdBoostType.None && !GameRulesData.Instance.IsActiveAdBoost.Value);
             }
             WatchAdBoost("adRewardButton");
             Assert.False(Game.CheckShowAdBoost());

@@ -1,6 +1,7 @@
 using System.Linq;
 using TelvaBex;
 using TelvaBex.PandaInu;
+using PandaInu.Player;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -18,6 +19,23 @@ namespace PandaInu.Tests
             Assert.True(SceneManager.GetSceneByName("Common").isLoaded);
             Assert.Equal(DialogueManager.MenuType.Home, DialogueManager.Instance.SelectMenu);
             Assert.Equal("0", Player.Driver.Find("scoreText").GetComponent<TextMeshProUGUI>().text);
+        }
+
+        [Fact]
+        public void DebugBuildPicksASceneListInsteadOfTheTitle()
+        {
+            Debug.SetDebugBuild(true);
+            SceneManager.LoadScene(Scenes.Boot);
+            Driver.Wait(1f);
+
+            Assert.Equal(new[] { "ゲーム開始" }.Concat(Scenes.DebugLists.Select(list => SceneSequencer.ToSceneName(list.ScenePaths[0]))), EngineHost.GUITexts);
+            Assert.False(SceneManager.GetSceneByName(Scenes.Home).isLoaded);
+
+            EngineHost.ClickGUI("TestEvleraScene");
+            WaitUntil(() => SceneManager.GetSceneByName("TestEvleraScene").isLoaded);
+            Assert.True(SceneManager.GetSceneByName(SceneSequencer.CommonSceneName).isLoaded);
+            Assert.False(SceneManager.GetSceneByName(Scenes.Home).isLoaded);
+            Assert.DoesNotContain("TestAdmob", EngineHost.GUITexts);
         }
     }
 }
