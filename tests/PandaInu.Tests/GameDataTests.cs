@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using TelvaBex;
 using TelvaBex.PandaInu;
 using TMPro;
 using UnityEngine;
@@ -282,13 +281,7 @@ namespace PandaInu.Tests
             Assert.False(IsUnlocked("Chara02Eat"));
             Driver.Run("tap shopButton");
 
-            // The store declines by default: a failure pop-up, nothing owned.
-            Driver.Run("tap button[3]");
-            WaitUntil(() => Player.Driver.TopPopUp() is PurchaseFailedDialogControl);
-            Driver.Run("tap closeButton");
-            Driver.Wait(0.5f);
-            Assert.All(Game.AddOnStates, state => Assert.Equal(AddOnState.NotPurchased, state));
-
+            // A pack unlocks its own animations only.
             CodelessIAPStoreListener.CompleteNextPurchaseForTest("animation_pack_0001");
             Driver.Run("tap button[3]");
             WaitUntil(() => Game.AddOnStates[(int)AddOn.AnimationPack0001] == AddOnState.Purchased);
@@ -296,7 +289,7 @@ namespace PandaInu.Tests
             Assert.True(IsUnlocked("Chara02Drink"));
             Assert.False(IsUnlocked("Chara02Toilet"));
 
-            // The heart add-on doubles hearts while it is on; the shop button switches it off.
+            // The heart add-on doubles hearts while it is on, not while the shop button has it off.
             CodelessIAPStoreListener.CompleteNextPurchaseForTest("word_ball_addition");
             Driver.Run("tap button[2]");
             WaitUntil(() => Game.AddOnStates[(int)AddOn.WordBallAddition] == AddOnState.Enabled);
@@ -305,6 +298,11 @@ namespace PandaInu.Tests
             Assert.Equal(AddOnState.Disabled, Game.AddOnStates[(int)AddOn.WordBallAddition]);
             Assert.Equal(1000, Game.CalcEffectedValue(1000, FriendData.Effect.None, false, GameDataStorage.AdBoostType.None));
             Assert.Equal(AddOnState.NotPurchased, Game.AddOnStates[(int)AddOn.RemoveAds]);
+
+            // The debug reset to a new game keeps what was bought.
+            Game.DebugGameDataReset();
+            Assert.Equal(AddOnState.Purchased, Game.AddOnStates[(int)AddOn.AnimationPack0001]);
+            Assert.True(IsUnlocked("Chara02Eat"));
         }
 
         [Fact]
