@@ -161,6 +161,9 @@ namespace PandaInu.Player
         private static void PopUps()
         {
             var loading = Dialogue<LoadingControl>("LoadingDialogue", DialogueManager.AnimationType.Dialogue);
+            var loadingBar = Wire.Make<Image>("lodadingBar", loading.transform);
+            loadingBar.fillAmount = 0f;
+            Wire.Set(loading, "lodadingBar", loadingBar);
             Save(loading);
             foreach (var name in new[] { "AdRewardDialogue", "AdRewardRareDialogue" })
             {
@@ -427,7 +430,8 @@ namespace PandaInu.Player
             Wire.Set(license.AddComponent<LicenseTextSetter>(), "licenseText", Wire.Make<TextMeshProUGUI>("licenseText", license.transform));
             var privacy = Wire.Make<OpenURL>("privacyPolicyButton", memo.transform);
             privacy.URLNameForAndroid = "http://www.maker.example/privacy";
-            privacy.gameObject.AddComponent<Button>().onClick.AddListener(privacy.Run);
+            privacy.gameObject.AddComponent<Button>();
+            privacy.gameObject.AddComponent<OpenURLOnClick>();
             Save(memo);
         }
     }

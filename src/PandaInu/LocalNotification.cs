@@ -39,7 +39,7 @@ namespace TelvaBex.PandaInu
                 {
                     // The seconds value is cast to int, so any fraction is dropped before the
                     // three-minute check.
-                    int time = (int)clothesDatas[i].LevelUpDeliveryTime;
+                    int time = (int)SingletonMonoBehaviour<GameData>.Instance.GetDeliveryWaitTime(i);
 
                     // 短時間で通知が行われないように制限
                     if (time > MinutesSeconds * 3)
@@ -53,7 +53,7 @@ namespace TelvaBex.PandaInu
                 var friendDatas = SingletonMonoBehaviour<GameData>.Instance.FriendDataArray;
                 for (int i = 0; i < friendDatas.Length; i++)
                 {
-                    int time = (int)friendDatas[i].LevelUpCreateTime;
+                    int time = (int)SingletonMonoBehaviour<GameData>.Instance.GetMakeWaitTime(i);
 
                     // 短時間で通知が行われないように制限
                     if (time > MinutesSeconds * 3)

@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using System.Threading;
 using PandaInu.Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -22,6 +24,9 @@ namespace PandaInu.Tests
         {
             SceneManager.LoadScene(Scenes.Boot);
             WaitUntil(() => Player.Driver.Find("scoreText")?.GetComponent<TMPro.TextMeshProUGUI>().text.Length > 0);
+            // Firebase answers its dependency check on a worker thread, as on a phone: wait for it on the wall clock.
+            var ready = typeof(TelvaBex.FirebaseAnalyticsTracker).GetField("isInitialized", BindingFlags.NonPublic | BindingFlags.Static);
+            SpinWait.SpinUntil(() => (bool)ready.GetValue(null), 5000);
         }
 
         /// <summary>Runs frames until the condition holds; fails after 30 s of game time.</summary>
