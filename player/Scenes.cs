@@ -211,7 +211,20 @@ namespace PandaInu.Player
             rightDown.position = new Vector3(Screen.width, 0f, 0f);
             Wire.Set(screenPoints, "leftUp", leftUp, "rightDown", rightDown);
 
-            Wire.Set(Wire.Make<DebugControl>("DebugControl"), "debugButton", Prefabs.Get("DebugNode"));
+            // The debug panels: each text, the three lists and the level buttons sit in the object that DebugControl shows and hides.
+            var debug = Wire.Make<DebugControl>("DebugControl");
+            var debugTextObject = Wire.Make("debugTextObject", debug.transform);
+            var debugScrollObject = Wire.Make("debugScrollObject", debug.transform);
+            var debugPlayTimeTextObject = Wire.Make("debugPlayTimeTextObject", debug.transform);
+            Wire.Set(debug, "debugButton", Prefabs.Get("DebugNode"),
+                "debugTextObject", debugTextObject, "debugText", Wire.Make<TextMeshProUGUI>("debugText", debugTextObject.transform),
+                "debugPlayTimeTextObject", debugPlayTimeTextObject, "debugPlayTimeText", Wire.Make<TextMeshProUGUI>("debugPlayTimeText", debugPlayTimeTextObject.transform),
+                "debugScrollObject", debugScrollObject,
+                "plusButton", Wire.Make<ExpansionButton>("plusButton", debugScrollObject.transform), "minusButton", Wire.Make<ExpansionButton>("minusButton", debugScrollObject.transform));
+            foreach (var content in new[] { "utilityDebugContent", "clothesDebugContent", "animationDebugContent" })
+            {
+                Wire.Set(debug, content, Wire.Make(content, debugScrollObject.transform).transform);
+            }
             Wire.FillScene();
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioClip, AudioSource and AudioListener: nothing sounds; a source prints what it plays.
+// Stand-in for Unity's AudioClip, AudioSource and AudioListener: nothing sounds; a source prints what would be heard.
 using System;
 
 namespace UnityEngine
@@ -14,17 +14,32 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Plays clips on engine time: prints "[sound] name" and reports isPlaying for the clip's length (pitch-scaled).</summary>
+    /// <summary>
+    /// Plays clips on engine time: prints "[sound] name" once a clip plays at a volume above 0 (again after a
+    /// mute) and reports isPlaying for the clip's length (pitch-scaled).
+    /// </summary>
     public class AudioSource : Behaviour
     {
         private float playStart;
         private bool playing;
         private float oneShotEnd;
+        private float sourceVolume = 1f;
+        private bool heard;
 
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
+
+        public float volume
+        {
+            get { return sourceVolume; }
+            set
+            {
+                sourceVolume = value;
+                heard = heard && value > 0f;
+                PrintIfHeard();
+            }
+        }
 
         private static float Now
         {
@@ -60,7 +75,17 @@ namespace UnityEngine
             }
             playing = true;
             playStart = Now;
-            Console.WriteLine("[sound] " + clip.name);
+            heard = false;
+            PrintIfHeard();
+        }
+
+        private void PrintIfHeard()
+        {
+            if (!heard && sourceVolume > 0f && MainPlaying)
+            {
+                heard = true;
+                Console.WriteLine("[sound] " + clip.name);
+            }
         }
 
         public void PlayOneShot(AudioClip oneShot)
@@ -70,7 +95,10 @@ namespace UnityEngine
                 return;
             }
             oneShotEnd = Math.Max(oneShotEnd, Now + Duration(oneShot));
-            Console.WriteLine("[sound] " + oneShot.name);
+            if (sourceVolume > 0f)
+            {
+                Console.WriteLine("[sound] " + oneShot.name);
+            }
         }
 
         public void Stop()

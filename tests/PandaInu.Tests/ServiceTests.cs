@@ -225,11 +225,14 @@ namespace PandaInu.Tests
             var panel = Object.FindObjectOfType<DebugControl>().transform;
             Driver.Run("tap debugTextButton");
             Driver.Run("tap debugPlayTimeTextButton");
-            Assert.Contains("clothesInfo: Idx=00, No=cat00, Lv: 001", panel.Find("debugText").GetComponent<TextMeshProUGUI>().text);
-            Assert.StartsWith("elapsedTime = 00:00:0", panel.Find("debugPlayTimeText").GetComponent<TextMeshProUGUI>().text);
+            Assert.Contains("clothesInfo: Idx=00, No=cat00, Lv: 001", panel.Find("debugTextObject/debugText").GetComponent<TextMeshProUGUI>().text);
+            Assert.StartsWith("elapsedTime = 00:00:0", panel.Find("debugPlayTimeTextObject/debugPlayTimeText").GetComponent<TextMeshProUGUI>().text);
+            Driver.Run("tap debugTextButton");
+            Assert.DoesNotContain("clothesInfo", Player.Driver.Look());
 
+            Assert.Null(Player.Driver.Find("plusButton"));
             Driver.Run("tap debugScrollButton");
-            var cheats = panel.Find("utilityDebugContent").GetComponentsInChildren<DebugNode>().Select(node => node.DebugText.text);
+            var cheats = panel.Find("debugScrollObject/utilityDebugContent").GetComponentsInChildren<DebugNode>().Select(node => node.DebugText.text);
             Assert.Equal(new[] { "自動プレイ", "自動タップ", "Boost", "生産量+", "Reset", "Max1", "Max2", "広告", "服配達時間を1にする", "ともだち作成時間を1にする", "妄想開始", "ShowArea", "Addon1", "Addon2" }, cheats);
 
             var outlines = Object.FindObjectsOfType<LineRenderer>();
