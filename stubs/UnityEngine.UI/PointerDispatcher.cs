@@ -87,23 +87,6 @@ namespace UnityEngine.EventSystems
             return handled;
         }
 
-        /// <summary>The pointer comes over the object.</summary>
-        public static GameObject Enter(GameObject target, Vector2 position)
-        {
-            Move(position);
-            eventData.pointerEnter = target;
-            return Send<IPointerEnterHandler>(target, (handler, data) => handler.OnPointerEnter(data));
-        }
-
-        /// <summary>The pointer leaves the object.</summary>
-        public static GameObject Exit(GameObject target, Vector2 position)
-        {
-            Move(position);
-            var handled = Send<IPointerExitHandler>(target, (handler, data) => handler.OnPointerExit(data));
-            eventData.pointerEnter = null;
-            return handled;
-        }
-
         /// <summary>Moves the pointer, keeping the move as delta; makes event data if no press started it.</summary>
         private static void Move(Vector2 position)
         {

@@ -55,7 +55,7 @@ namespace UnityEngine.EventSystems
 
     }
 
-    /// <summary>A pointer event: screen positions in pixels and the objects the pointer pressed, entered or drags.</summary>
+    /// <summary>A pointer event: screen positions in pixels and the objects the pointer pressed or drags.</summary>
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(object eventSystem) : base(eventSystem)
@@ -65,7 +65,6 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }

@@ -25,10 +25,6 @@ namespace UnityEngine
         /// <summary>True for a registered prefab: it never runs and no search finds it.</summary>
         internal bool IsAsset;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, Type.EmptyTypes)
         {
         }
@@ -200,34 +196,6 @@ namespace UnityEngine
             {
                 child.gameObject.CollectInChildren(type, includeInactive, found);
             }
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return (T)(object)GetComponentInParent(typeof(T));
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            return GetComponentsInParent(type, true).FirstOrDefault();
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray();
-        }
-
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-        {
-            var found = new List<Component>();
-            for (var current = transform; current != null; current = current.parent)
-            {
-                if (includeInactive || current.gameObject.activeInHierarchy)
-                {
-                    found.AddRange(current.gameObject.GetComponents(type));
-                }
-            }
-            return found.ToArray();
         }
 
         /// <summary>Finds an active object by name, or by a path of names separated by '/'.</summary>

@@ -62,11 +62,6 @@ namespace UnityEngine
             return Children.ToArray().GetEnumerator();
         }
 
-        public void SetParent(Transform newParent)
-        {
-            SetParent(newParent, true);
-        }
-
         /// <summary>Moves this transform under newParent (null: a root of its scene); keeps the world placement when worldPositionStays.</summary>
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
@@ -117,12 +112,6 @@ namespace UnityEngine
         private List<Transform> Siblings
         {
             get { return parentTransform?.Children; }
-        }
-
-        public int GetSiblingIndex()
-        {
-            var siblings = Siblings;
-            return siblings != null ? siblings.IndexOf(this) : gameObject.Scene?.Roots.IndexOf(gameObject) ?? 0;
         }
 
         public void SetSiblingIndex(int index)
@@ -201,12 +190,6 @@ namespace UnityEngine
             set { localScaleValue = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotationValue.eulerAngles; }
-            set { localRotationValue = Quaternion.Euler(value); }
-        }
-
         public Vector3 position
         {
             get { return parentTransform != null ? parentTransform.TransformPoint(localPosition) : localPosition; }
@@ -249,11 +232,6 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers)
         {
             localRotationValue = localRotationValue * Quaternion.Euler(eulers);
-        }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
         }
 
     }
