@@ -8,12 +8,8 @@ namespace Firebase
     /// </summary>
     public enum LogLevel
     {
-        Verbose,
-        Debug,
         Info,
-        Warning,
         Error,
-        Assert,
     }
 
     /// <summary>

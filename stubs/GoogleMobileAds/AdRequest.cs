@@ -50,7 +50,6 @@ namespace GoogleMobileAds.Api
     /// </summary>
     public enum AdPosition
     {
-        Top,
         Bottom,
         Center,
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Kakera Unimgpicker photo picker (Kakera): Show waits until the host answers with a file or cancels.
+// Stand-in for the Kakera Unimgpicker photo picker (Kakera): Show waits until the host answers with a file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,8 +7,7 @@ using UnityEngine;
 namespace Kakera
 {
     /// <summary>
-    /// Opens the phone's image picker. The host plays the user: <see cref="Answer"/> picks a file,
-    /// <see cref="Cancel"/> closes the picker.
+    /// Opens the phone's image picker. The host plays the user: <see cref="Answer"/> picks a file.
     /// </summary>
     public class Unimgpicker : MonoBehaviour
     {
@@ -58,19 +57,6 @@ namespace Kakera
                     Console.WriteLine("[picker] no such file: " + path);
                     picker.Failed?.Invoke("File not found: " + path);
                 }
-            });
-        }
-
-        /// <summary>
-        /// Host only (not a Kakera API): the user closes the picker; each open picker raises
-        /// Failed. False if no picker was open.
-        /// </summary>
-        public static bool Cancel()
-        {
-            return Close(picker =>
-            {
-                Console.WriteLine("[picker] cancelled");
-                picker.Failed?.Invoke("Cancelled");
             });
         }
 

@@ -9,8 +9,6 @@ namespace SWorker
     public enum SocialWorkerResult
     {
         Success,
-        NotAvailable,
-        Error,
     }
 
     /// <summary>

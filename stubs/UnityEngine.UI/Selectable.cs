@@ -12,13 +12,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private bool m_Interactable = true;
 
-        /// <summary>Whether the control reacts to input.</summary>
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
-
         /// <summary>True when the control is active, enabled and interactable.</summary>
         public virtual bool IsInteractable()
         {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset types: Texture, Texture2D, Sprite, Material, Font, TextAsset, ScriptableObject.
+// Stand-in for Unity's asset types: Texture, Texture2D, Sprite, Material, TextAsset, ScriptableObject.
 using System;
 
 namespace UnityEngine
@@ -44,10 +44,6 @@ namespace UnityEngine
     }
 
     public class Material : Object
-    {
-    }
-
-    public class Font : Object
     {
     }
 

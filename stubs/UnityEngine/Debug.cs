@@ -6,7 +6,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
         Exception,
@@ -73,11 +72,6 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args)
         {
             Write(LogType.Log, string.Format(format, args));
-        }
-
-        public static void LogWarning(object message)
-        {
-            Write(LogType.Warning, message?.ToString() ?? "Null");
         }
 
         public static void LogError(object message)

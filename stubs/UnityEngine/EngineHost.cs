@@ -85,13 +85,6 @@ namespace UnityEngine
             lastFrameClock = clock.Elapsed;
         }
 
-        /// <summary>Forgets the registered scene builders and prefabs.</summary>
-        public static void ClearRegistrations()
-        {
-            SceneManager.Builders.Clear();
-            Resources.Prefabs.Clear();
-        }
-
         /// <summary>SceneManager.LoadScene(Async) of this name runs build; objects created in it belong to that scene.</summary>
         public static void RegisterScene(string name, Action build)
         {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Input on a phone: touches and the mouse, fed by the host through Input.SetTouches/SetMouse.
+// Stand-in for Unity's UnityEngine.Input on a phone: touches and the mouse, fed by the host through Input.SetTouches.
 using System;
 using System.Linq;
 
@@ -35,13 +35,6 @@ namespace UnityEngine
         private static bool previousMouseButton;
         private static Touch[] touches = new Touch[0];
         private static bool touchesFresh;
-
-        /// <summary>Host side: the mouse (or single finger) at position in screen pixels, with button 0 down or up.</summary>
-        public static void SetMouse(Vector3 position, bool buttonDown)
-        {
-            hostMousePosition = position;
-            hostMouseButton = buttonDown;
-        }
 
         /// <summary>Host side: the touches of the next frame (none: no finger on the screen).</summary>
         public static void SetTouches(params Touch[] current)

@@ -17,15 +17,10 @@ namespace UnityEngine
     /// [Serializable] classes and structs, arrays and List&lt;T&gt; of them. As Unity's serializer, a null string is
     /// written "", a null list [], a null [Serializable] object as a default one; FromJson makes objects without
     /// running their constructors, so fields missing from the JSON keep the serializer's defaults (0, "", empty, a
-    /// default object). FromJsonOverwrite changes only the fields present in the JSON.
+    /// default object).
     /// </summary>
     public static class JsonUtility
     {
-        public static string ToJson(object obj)
-        {
-            return ToJson(obj, false);
-        }
-
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null)
@@ -58,11 +53,6 @@ namespace UnityEngine
                 Json.ReadObject(document.RootElement, result, false, 0);
             }
             return result;
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            Json.Overwrite(json, objectToOverwrite, false);
         }
     }
 

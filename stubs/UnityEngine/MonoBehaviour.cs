@@ -54,17 +54,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var coroutine in Coroutines.ToArray())
-            {
-                if (coroutine.Routine == routine)
-                {
-                    coroutine.Stop();
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var coroutine in Coroutines.ToArray())

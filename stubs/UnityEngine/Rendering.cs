@@ -24,8 +24,6 @@ namespace UnityEngine
     {
         private Vector3[] points = new Vector3[0];
 
-        public bool loop { get; set; }
-
         public void SetPositions(Vector3[] positions)
         {
             points = (Vector3[])positions.Clone();

@@ -46,16 +46,6 @@ namespace UnityEngine.SceneManagement
             get { return data?.Handle ?? 0; }
         }
 
-        public bool IsValid()
-        {
-            return data != null;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return data?.Roots.ToArray() ?? new GameObject[0];
-        }
-
         public static bool operator ==(Scene left, Scene right) { return left.handle == right.handle; }
         public static bool operator !=(Scene left, Scene right) { return left.handle != right.handle; }
         public bool Equals(Scene other) { return handle == other.handle; }
@@ -197,11 +187,6 @@ namespace UnityEngine.SceneManagement
             var operation = new SceneOperation { SceneName = sceneName, Unload = true };
             operations.Add(operation);
             return operation;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            return UnloadSceneAsync(scene.name);
         }
 
         private static bool Known(string sceneName)
