@@ -6,8 +6,8 @@ namespace UnityEngine.Purchasing
     /// </summary>
     public enum PurchaseFailureReason
     {
-        UserCancelled,
-        PaymentDeclined,
+        UserCancelled = 4,
+        PaymentDeclined = 5,
     }
 
     /// <summary>

@@ -4,18 +4,16 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     /// <summary>
-    /// Base of interactive controls. Like Unity's, it handles pointer down, up, enter and exit
-    /// (there only to change how the control looks, so here they do nothing), which stops
-    /// those events from going on to a parent.
+    /// Base of interactive controls. Like Unity's, it handles pointer down and up (there only to
+    /// change how the control looks, so here they do nothing), which stops those events from
+    /// going on to a parent.
     /// </summary>
-    public class Selectable : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        [SerializeField] private bool m_Interactable = true;
-
-        /// <summary>True when the control is active, enabled and interactable.</summary>
+        /// <summary>True when the control is active and enabled.</summary>
         public virtual bool IsInteractable()
         {
-            return m_Interactable && isActiveAndEnabled;
+            return isActiveAndEnabled;
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
@@ -23,14 +21,6 @@ namespace UnityEngine.UI
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
         {
         }
     }

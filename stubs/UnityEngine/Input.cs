@@ -29,8 +29,6 @@ namespace UnityEngine
     /// </summary>
     public static class Input
     {
-        private static Vector3 hostMousePosition;
-        private static bool hostMouseButton;
         private static bool frameMouseButton;
         private static bool previousMouseButton;
         private static Touch[] touches = new Touch[0];
@@ -45,8 +43,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            hostMousePosition = Vector3.zero;
-            hostMouseButton = frameMouseButton = previousMouseButton = false;
+            frameMouseButton = previousMouseButton = false;
             touches = new Touch[0];
             touchesFresh = false;
         }
@@ -67,14 +64,12 @@ namespace UnityEngine
             }
             touchesFresh = false;
             previousMouseButton = frameMouseButton;
-            frameMouseButton = touches.Length > 0
-                ? touches[0].phase != TouchPhase.Ended && touches[0].phase != TouchPhase.Canceled
-                : hostMouseButton;
+            frameMouseButton = touches.Length > 0 && touches[0].phase != TouchPhase.Ended && touches[0].phase != TouchPhase.Canceled;
         }
 
         public static Vector3 mousePosition
         {
-            get { return touches.Length > 0 ? (Vector3)touches[0].position : hostMousePosition; }
+            get { return touches.Length > 0 ? (Vector3)touches[0].position : Vector3.zero; }
         }
 
         public static bool GetMouseButton(int button)
