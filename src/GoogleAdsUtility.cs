@@ -11,19 +11,9 @@ namespace TelvaBex
     /// </summary>
     public class GoogleAdsUtility : SingletonMonoBehaviour<GoogleAdsUtility>
     {
-        [SerializeField]
-        private string bannerUnitId = "banner";
-        [SerializeField]
-        private string rectangleUnitId = "rectangle";
-        [SerializeField]
-        private string interstitialUnitId = "interstitial";
-        [SerializeField]
-        private string rewardVideoUnitId = "reward-video";
-
         private BannerView banner;
         private BannerView rectangleBanner;
         private InterstitialAd interstitial;
-        private RewardBasedVideoAd rewardVideo;
 
         /// <summary>
         /// True while an interstitial is on screen.
@@ -92,20 +82,19 @@ namespace TelvaBex
                 return;
             }
 
-            banner = new BannerView(bannerUnitId, AdSize.Banner, AdPosition.Bottom);
+            banner = new BannerView(AdSize.Banner, AdPosition.Bottom);
             banner.LoadAd(new AdRequest.Builder().Build());
-            rectangleBanner = new BannerView(rectangleUnitId, AdSize.MediumRectangle, AdPosition.Center);
+            rectangleBanner = new BannerView(AdSize.MediumRectangle, AdPosition.Center);
             rectangleBanner.LoadAd(new AdRequest.Builder().Build());
 
-            interstitial = new InterstitialAd(interstitialUnitId);
+            interstitial = new InterstitialAd();
             interstitial.OnAdOpening += OnInterstitialOpening;
             interstitial.OnAdClosed += OnInterstitialClosed;
             interstitial.LoadAd(new AdRequest.Builder().Build());
 
-            rewardVideo = RewardBasedVideoAd.Instance;
-            rewardVideo.OnAdOpening += OnRewardVideoOpening;
-            rewardVideo.OnAdClosed += OnRewardVideoClosed;
-            rewardVideo.LoadAd(new AdRequest.Builder().Build(), rewardVideoUnitId);
+            RewardBasedVideoAd.Instance.OnAdOpening += OnRewardVideoOpening;
+            RewardBasedVideoAd.Instance.OnAdClosed += OnRewardVideoClosed;
+            RewardBasedVideoAd.Instance.LoadAd(new AdRequest.Builder().Build());
         }
 
         private void OnDestroy()
@@ -117,8 +106,8 @@ namespace TelvaBex
             banner.Destroy();
             rectangleBanner.Destroy();
             interstitial.Destroy();
-            rewardVideo.OnAdOpening -= OnRewardVideoOpening;
-            rewardVideo.OnAdClosed -= OnRewardVideoClosed;
+            RewardBasedVideoAd.Instance.OnAdOpening -= OnRewardVideoOpening;
+            RewardBasedVideoAd.Instance.OnAdClosed -= OnRewardVideoClosed;
         }
 
         private void OnInterstitialOpening(object sender, EventArgs args)
@@ -140,7 +129,7 @@ namespace TelvaBex
         private void OnRewardVideoClosed(object sender, EventArgs args)
         {
             IsShowingRewardVideo = false;
-            rewardVideo.LoadAd(new AdRequest.Builder().Build(), rewardVideoUnitId);
+            RewardBasedVideoAd.Instance.LoadAd(new AdRequest.Builder().Build());
         }
     }
 }

@@ -1,4 +1,4 @@
-// Plain stand-in for the maker's native ad wrapper: prints "[ad] native ad shown" or "hidden" and keeps whether the ad refreshes.
+// Plain stand-in for the maker's native ad wrapper: prints "[ad] native ad shown" or "hidden".
 using System;
 
 namespace TelvaBex.MobileUtility
@@ -9,33 +9,20 @@ namespace TelvaBex.MobileUtility
     /// </summary>
     public class IMobileUtility : SingletonMonoBehaviour<IMobileUtility>
     {
-        /// <summary>
-        /// True while the native ad is on screen.
-        /// </summary>
-        public bool IsNativeAdShown { get; private set; }
-
-        /// <summary>
-        /// True while the native ad refreshes its content.
-        /// </summary>
-        public bool IsAdRefreshing { get; private set; }
-
         public void EnableNativeAd(bool enable)
         {
-            if (IsNativeAdShown != enable)
-            {
-                IsNativeAdShown = enable;
-                Console.WriteLine("[ad] native ad " + (enable ? "shown" : "hidden"));
-            }
+            Console.WriteLine("[ad] native ad " + (enable ? "shown" : "hidden"));
         }
 
+        /// <summary>
+        /// The stand-in's ad has no content to refresh.
+        /// </summary>
         public void ResumeAdRefreshAction()
         {
-            IsAdRefreshing = true;
         }
 
         public void StopAdRefreshAction()
         {
-            IsAdRefreshing = false;
         }
     }
 }

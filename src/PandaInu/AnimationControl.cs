@@ -126,11 +126,6 @@ namespace TelvaBex.PandaInu
         /// Unlike Hide, the object stays active after fading out so it remains in the scene but
         /// invisible.
         /// </summary>
-        public void HideWithActive()
-        {
-            HideWithActive(AnimationManager.CharaAnimationSpeed);
-        }
-
         public void HideWithActive(float time)
         {
             gameObject.SetActive(true);
@@ -141,6 +136,11 @@ namespace TelvaBex.PandaInu
             }
 
             FadeAnimation(0f, time);
+        }
+
+        public void HideWithActive()
+        {
+            HideWithActive(AnimationManager.CharaAnimationSpeed);
         }
 
         public void Show(float time)

@@ -41,11 +41,7 @@ namespace TelvaBex.PandaInu
                 data.IsShowedNewDialog = false;
             }
 
-            GameRulesData gameRulesData = SingletonMonoBehaviour<GameRulesData>.Instance;
-            if (gameRulesData != null)
-            {
-                gameRulesData.GameRulesDataLoad(newSaveData);
-            }
+            SingletonMonoBehaviour<GameRulesData>.Instance.GameRulesDataLoad(newSaveData);
         }
 
         /// <summary>

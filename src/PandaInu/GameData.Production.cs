@@ -134,12 +134,9 @@ namespace TelvaBex.PandaInu
 
         private void UpdateEffectedAmounts()
         {
-            if (clothesDataArray != null)
+            foreach (ClothesData data in clothesDataArray)
             {
-                foreach (ClothesData data in clothesDataArray)
-                {
-                    data.LevelUpEffectedAmount = CalcDiscountedValue(data.LevelUpAmount, FriendData.Effect.ClothesLevelUp);
-                }
+                data.LevelUpEffectedAmount = CalcDiscountedValue(data.LevelUpAmount, FriendData.Effect.ClothesLevelUp);
             }
             foreach (FriendData data in friendDataArray)
             {

@@ -182,16 +182,8 @@ namespace TelvaBex.PandaInu
                 });
             }
 
-            GameRulesData gameRulesData = SingletonMonoBehaviour<GameRulesData>.Instance;
-            if (gameRulesData != null)
-            {
-                gameRulesData.GameRulesDataSave(saveData);
-            }
-            LocalizeRepository localizeRepository = SingletonMonoBehaviour<LocalizeRepository>.Instance;
-            if (localizeRepository != null)
-            {
-                localizeRepository.LocalizeRepositorySave(saveData);
-            }
+            SingletonMonoBehaviour<GameRulesData>.Instance.GameRulesDataSave(saveData);
+            SingletonMonoBehaviour<LocalizeRepository>.Instance.LocalizeRepositorySave(saveData);
         }
 
         /// <summary>
@@ -249,26 +241,10 @@ namespace TelvaBex.PandaInu
                 StartCoroutine(LoadRoomTexture(RoomTextureFilePath));
             }
 
-            GameRulesData gameRulesData = SingletonMonoBehaviour<GameRulesData>.Instance;
-            if (gameRulesData != null)
-            {
-                gameRulesData.GameRulesDataLoad(saveData);
-            }
-            LocalizeRepository localizeRepository = SingletonMonoBehaviour<LocalizeRepository>.Instance;
-            if (localizeRepository != null)
-            {
-                localizeRepository.LocalizeRepositoryLoad(saveData);
-            }
-            BGMPlayer bgmPlayer = SingletonMonoBehaviour<BGMPlayer>.Instance;
-            if (bgmPlayer != null)
-            {
-                bgmPlayer.MasterVolume = saveData.bgmVolume;
-            }
-            SEPlayer sePlayer = SingletonMonoBehaviour<SEPlayer>.Instance;
-            if (sePlayer != null)
-            {
-                sePlayer.SEMasterVolume = saveData.seVolume;
-            }
+            SingletonMonoBehaviour<GameRulesData>.Instance.GameRulesDataLoad(saveData);
+            SingletonMonoBehaviour<LocalizeRepository>.Instance.LocalizeRepositoryLoad(saveData);
+            SingletonMonoBehaviour<BGMPlayer>.Instance.MasterVolume = saveData.bgmVolume;
+            SingletonMonoBehaviour<SEPlayer>.Instance.SEMasterVolume = saveData.seVolume;
 
             LoginChecker.UpdateLoginData(saveData, System.DateTime.Now);
             AnalyticsTracker.SendTotalLoginCount(saveData.totalLocalLoginCount);

@@ -13,7 +13,7 @@ namespace GoogleMobileAds.Api
         private bool isLoaded;
         private bool isShown;
 
-        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
+        public BannerView(AdSize adSize, AdPosition position)
         {
             this.adSize = adSize;
             this.position = position;

@@ -11,10 +11,6 @@ namespace GoogleMobileAds.Api
     {
         private bool isLoaded;
 
-        public InterstitialAd(string adUnitId)
-        {
-        }
-
         public event EventHandler<EventArgs> OnAdOpening;
 
         public event EventHandler<EventArgs> OnAdClosed;

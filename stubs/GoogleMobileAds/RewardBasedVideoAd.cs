@@ -30,7 +30,7 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public void LoadAd(AdRequest request, string adUnitId)
+        public void LoadAd(AdRequest request)
         {
             isLoaded = true;
         }

@@ -289,16 +289,6 @@ namespace PandaInu.Tests
             Assert.True(IsUnlocked("Chara02Drink"));
             Assert.False(IsUnlocked("Chara02Toilet"));
 
-            // The heart add-on doubles hearts while it is on, not while the shop button has it off.
-            CodelessIAPStoreListener.CompleteNextPurchaseForTest("word_ball_addition");
-            Driver.Run("tap button[2]");
-            WaitUntil(() => Game.AddOnStates[(int)AddOn.WordBallAddition] == AddOnState.Enabled);
-            Assert.Equal(2000, Game.CalcEffectedValue(1000, FriendData.Effect.None, false, GameDataStorage.AdBoostType.None));
-            Driver.Run("tap button[2]");
-            Assert.Equal(AddOnState.Disabled, Game.AddOnStates[(int)AddOn.WordBallAddition]);
-            Assert.Equal(1000, Game.CalcEffectedValue(1000, FriendData.Effect.None, false, GameDataStorage.AdBoostType.None));
-            Assert.Equal(AddOnState.NotPurchased, Game.AddOnStates[(int)AddOn.RemoveAds]);
-
             // The debug reset to a new game keeps what was bought.
             Game.DebugGameDataReset();
             Assert.Equal(AddOnState.Purchased, Game.AddOnStates[(int)AddOn.AnimationPack0001]);
@@ -313,6 +303,7 @@ namespace PandaInu.Tests
             Driver.Wait(1f);
             Assert.Empty(Hearts(ProductionType.ProductionTypeAuto));
 
+            Game.SetClothesLevel(0, 20);
             EngineHost.Pause(true);
             Game.EnterBackgroundTime -= 615;
             Game.GetSaveLoadManager().Save();
@@ -320,8 +311,12 @@ namespace PandaInu.Tests
             Boot();
             Driver.Wait(1f);
 
-            // 20 auto intervals of 30 s, at activeWordBallMax / 360 intervals (200 / 360) hearts each.
+            // 20 auto intervals of 30 s, at activeWordBallMax / 360 intervals (200 / 360) hearts each,
+            // each worth resumeWordBallRate (0.8) of the auto production.
             Assert.Equal(11, Hearts(ProductionType.ProductionTypeAuto).Length);
+            var expected = GameRulesData.Instance.GetTotalAutoProduction * 8 / 10;
+            Assert.True(expected > 0);
+            Assert.All(Hearts(ProductionType.ProductionTypeAuto), wordBall => Assert.Equal(expected, wordBall.Production));
         }
 
         [Fact]

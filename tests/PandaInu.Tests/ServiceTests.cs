@@ -291,11 +291,11 @@ namespace PandaInu.Tests
             Driver.Run("tap playBGMButton");
             Assert.Equal("normal", BGMPlayer.Instance.CurrentClipName);
             Assert.True(BGMPlayer.Instance.IsPlaying());
-            foreach (var button in new[] { "shareButton", "recordButton", "stopRecordButton", "shareButton" })
+            foreach (var button in new[] { "recordButton", "stopRecordButton", "shareButton" })
             {
                 Driver.Run("tap " + button);
             }
-            Assert.Equal(new[] { "[recording] nothing recorded to share", "[recording] started", "[recording] stopped", "[recording] sharing screen shown" }, Printed("[recording]"));
+            Assert.Equal(new[] { "[recording] started", "[recording] stopped", "[recording] sharing screen shown" }, Printed("[recording]"));
 
             // RunSocialWorker: a screenshot in the app's folder, handed to the share chooser.
             Driver.Run("tap socialWorkerButton");

@@ -80,9 +80,12 @@ namespace PandaInu.Tests
             Assert.Equal(AddOnState.Enabled, states[(int)GameDataStorage.AddOn.WordBallAddition]);
             Assert.True(Sent("PurchaseAndroid", "word_ball_addition"));
             Assert.Equal(Localized("shop_button_on"), ItemButtonText(2));
+            // The heart add-on doubles hearts while it is on, not while the shop button has it off.
+            Assert.Equal(2000, GameData.Instance.CalcEffectedValue(1000, FriendData.Effect.None, false, GameDataStorage.AdBoostType.None));
             Driver.Run("tap button[2]");
             Assert.Equal(AddOnState.Disabled, states[(int)GameDataStorage.AddOn.WordBallAddition]);
             Assert.Equal(Localized("shop_button_off"), ItemButtonText(2));
+            Assert.Equal(1000, GameData.Instance.CalcEffectedValue(1000, FriendData.Effect.None, false, GameDataStorage.AdBoostType.None));
             Driver.Run("tap button[2]");
             Assert.Equal(AddOnState.Enabled, states[(int)GameDataStorage.AddOn.WordBallAddition]);
 

@@ -30,24 +30,6 @@ namespace PandaInu.Tests
         }
 
         [Fact]
-        public void ResumeHeartsCarryEightTenthsOfAutoProduction()
-        {
-            Boot();
-            GameData.Instance.SetClothesLevel(0, 20);
-            EngineHost.Pause(true);
-            GameData.Instance.EnterBackgroundTime -= 3600;
-            GameData.Instance.GetSaveLoadManager().Save();
-            EngineHost.Reset(SaveFolder);
-            Boot();
-
-            Assert.NotEmpty(GameData.Instance.WordBalls);
-            // An hour away brings catch-up hearts worth resumeWordBallRate (0.8) of the auto production.
-            var expected = GameRulesData.Instance.GetTotalAutoProduction * 8 / 10;
-            Assert.True(expected > 0);
-            Assert.All(GameData.Instance.WordBalls, wordBall => Assert.Equal(expected, wordBall.Production));
-        }
-
-        [Fact]
         public void EmptyTapWithFullDreamRateStartsTheDream()
         {
             BootPastTutorial();
