@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using PandaInu.Player;
@@ -8,15 +9,25 @@ using UnityEngine.SceneManagement;
 namespace PandaInu.Tests
 {
     /// <summary>
-    /// Boots the game as the player does (Boot, Common, the title scenes), on fixed 1/30 s frames.
+    /// Boots the game as the player does (Boot, Common, the title scenes), on fixed 1/30 s frames, and
+    /// keeps what the game and its services print in Output.
     /// </summary>
     public abstract class GameTest : EngineTest
     {
         protected readonly Driver Driver = new Driver(false) { Print = _ => { } };
+        protected readonly StringWriter Output = new StringWriter();
+        private readonly TextWriter standardOutput = Console.Out;
 
         protected GameTest()
         {
             Scenes.Register();
+            Console.SetOut(Output);
+        }
+
+        public override void Dispose()
+        {
+            Console.SetOut(standardOutput);
+            base.Dispose();
         }
 
         /// <summary>Loads Boot and runs frames until the Home scene's controls are up.</summary>

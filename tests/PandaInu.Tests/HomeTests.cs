@@ -15,20 +15,6 @@ namespace PandaInu.Tests
     /// <summary>The Home scene's own jobs: animation, dream, boost, layout editor, pop-up queue and share.</summary>
     public class HomeTests : GameTest
     {
-        private readonly TextWriter console = Console.Out;
-        private readonly StringWriter output = new StringWriter();
-
-        public HomeTests()
-        {
-            Console.SetOut(output);
-        }
-
-        public override void Dispose()
-        {
-            Console.SetOut(console);
-            base.Dispose();
-        }
-
         private static GameData Game => GameData.Instance;
 
         /// <summary>Boots with every tutorial step already seen, so no pop-up covers Home.</summary>
@@ -102,7 +88,7 @@ namespace PandaInu.Tests
             rules.DreamAppearTimer.TargetTime = 0;
             WaitUntil(() => fantasy.GetDreamState() == FantasyState.Omen);
             Assert.NotNull(Find("FantasyOmen"));
-            Assert.Contains("[sound] flashing", output.ToString());
+            Assert.Contains("[sound] flashing", Output.ToString());
             WaitUntil(() => Shown().Contains("Chara01Speech0" + (rules.FantasyRank + 1)));
 
             rules.DreamOmenTimer.TargetTime = 0;
@@ -113,7 +99,7 @@ namespace PandaInu.Tests
             var dreamHearts = Game.WordBalls.Where(wordBall => wordBall.ProductionType == ProductionType.ProductionTypeDream).ToArray();
             Assert.Equal(rules.FantasyDreamWordBallNum, dreamHearts.Length);
             Assert.All(dreamHearts, wordBall => Assert.Equal(rules.GetDreamProduction, wordBall.Production));
-            Assert.Contains("[sound] delusion", output.ToString());
+            Assert.Contains("[sound] delusion", Output.ToString());
             Assert.Equal(FantasyState.WaitAppear, fantasy.GetDreamState());
             Assert.Null(Find("FantasyBalloon"));
 
@@ -222,7 +208,7 @@ namespace PandaInu.Tests
             Next(typeof(StoryUnlockDialogueControl), "closeButton");
             Assert.True(Game.StoryDataArray[2].Have);
             Next(typeof(ReviewDialogueControl), "yesButton");
-            Assert.Contains("[url] https://play.google.com/store/apps/details?id=", output.ToString());
+            Assert.Contains("[url] https://play.google.com/store/apps/details?id=", Output.ToString());
             Assert.True(Game.IsDisableReviewDialog);
             Next(typeof(TutorialDialogueControl), "closeButton");
             Assert.Equal(3, Game.ShowedTutorialIndex);
@@ -235,11 +221,11 @@ namespace PandaInu.Tests
         {
             BootHome();
             Driver.Run("tap twitterButton");
-            WaitUntil(() => output.ToString().Contains("[share] Twitter"));
+            WaitUntil(() => Output.ToString().Contains("[share] Twitter"));
             string shot = ScreenShotManager.Instance.ScreenShotPath;
             Assert.True(File.Exists(shot));
             string text = string.Format(LocalizeRepository.Instance.GetLocalizeText("snsTextHome"), Game.CurrentHoldProduction);
-            Assert.Contains("[share] Twitter: " + text + " image=" + shot, output.ToString());
+            Assert.Contains("[share] Twitter: " + text + " image=" + shot, Output.ToString());
             Assert.True(Find("snsObject").activeSelf);
             Assert.False(GameRulesData.Instance.IsActiveBoost.Value);
 
@@ -248,7 +234,7 @@ namespace PandaInu.Tests
             WaitUntil(() => Find("boostSNSButton") != null);
             Driver.Run("tap instagramButton");
             WaitUntil(() => GameRulesData.Instance.IsActiveBoost.Value);
-            Assert.Contains("[share] Instagram: image=" + ScreenShotManager.Instance.ScreenShotPath, output.ToString());
+            Assert.Contains("[share] Instagram: image=" + ScreenShotManager.Instance.ScreenShotPath, Output.ToString());
             Assert.Single(Directory.GetFiles(SaveFolder, "ss-*.png"));
             WaitUntil(() => FirebaseAnalytics.LoggedEvents.Any(logged => logged["item_id"] == "Instagram Bonus"));
             Assert.Contains(FirebaseAnalytics.LoggedEvents, logged => logged["content_type"] == "ClickSNSButton" && logged["item_id"] == "Twitter ");

@@ -22,20 +22,6 @@ namespace PandaInu.Tests
     /// </summary>
     public class ServiceTests : GameTest
     {
-        private readonly TextWriter standardOutput = Console.Out;
-        private readonly StringWriter console = new StringWriter();
-
-        public ServiceTests()
-        {
-            Console.SetOut(console);
-        }
-
-        public override void Dispose()
-        {
-            Console.SetOut(standardOutput);
-            base.Dispose();
-        }
-
         private static GameData Game => GameData.Instance;
 
         private static string Localized(string key)
@@ -46,7 +32,7 @@ namespace PandaInu.Tests
         /// <summary>The lines the services printed, of one kind ("[ad]", "[recording]"...).</summary>
         private string[] Printed(string prefix)
         {
-            return console.ToString().Split('\n').Select(line => line.TrimEnd('\r')).Where(line => line.StartsWith(prefix)).ToArray();
+            return Output.ToString().Split('\n').Select(line => line.TrimEnd('\r')).Where(line => line.StartsWith(prefix)).ToArray();
         }
 
         /// <summary>Boots with every tutorial step already seen, so no pop-up covers Home, and waits out the title's fade.</summary>

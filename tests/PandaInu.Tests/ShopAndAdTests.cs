@@ -18,20 +18,6 @@ namespace PandaInu.Tests
     /// </summary>
     public class ShopAndAdTests : GameTest
     {
-        private readonly TextWriter standardOutput = Console.Out;
-        private readonly StringWriter console = new StringWriter();
-
-        public ShopAndAdTests()
-        {
-            Console.SetOut(console);
-        }
-
-        public override void Dispose()
-        {
-            Console.SetOut(standardOutput);
-            base.Dispose();
-        }
-
         private static DialogueManager Manager => DialogueManager.Instance;
 
         /// <summary>Boots and closes the first tutorial that the Home pop-up queue opens.</summary>
@@ -90,7 +76,7 @@ namespace PandaInu.Tests
             Assert.Equal(AddOnState.Enabled, states[(int)GameDataStorage.AddOn.WordBallAddition]);
 
             Driver.Run("tap tokusyouButton");
-            Assert.Contains("[url] http://www.maker.example/tokusyou", console.ToString());
+            Assert.Contains("[url] http://www.maker.example/tokusyou", Output.ToString());
         }
 
         [Fact]
@@ -146,14 +132,14 @@ namespace PandaInu.Tests
             Driver.Run("pause");
             Driver.Run("resume");
             Assert.IsType<RectangleDialogueControl>(Player.Driver.TopPopUp());
-            Assert.Contains("[ad] banner 300x250 Center shown", console.ToString());
+            Assert.Contains("[ad] banner 300x250 Center shown", Output.ToString());
             Driver.Run("pause");
             Driver.Run("resume");
             Assert.Equal(1, Manager.GetPopUpDialogueCount());
 
             Driver.Run("tap closeButton");
             WaitUntil(() => Manager.GetPopUpDialogueCount() == 0);
-            Assert.Contains("[ad] banner 300x250 Center hidden", console.ToString());
+            Assert.Contains("[ad] banner 300x250 Center hidden", Output.ToString());
             Driver.Run("pause");
             Driver.Run("resume");
             Assert.IsType<RectangleDialogueControl>(Player.Driver.TopPopUp());
