@@ -82,17 +82,13 @@ namespace UnityEngine
         public float length { get; internal set; }
     }
 
-    /// <summary>An animator with no clips: it keeps its speed and the triggers set.</summary>
+    /// <summary>An animator with no clips: it keeps its speed; triggers have no state to start.</summary>
     public class Animator : Behaviour
     {
         public float speed { get; set; } = 1f;
 
-        /// <summary>The last trigger set (for a host that wants to see it).</summary>
-        public string lastTrigger { get; private set; }
-
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
         }
 
         /// <summary>Restarts a state (by hash) at a normalized time; the stand-in has no states to move.</summary>

@@ -19,7 +19,6 @@ namespace UnityEngine
         private static float frameRealtime;
 
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
@@ -33,7 +32,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = frameRealtime = 0f;
+            deltaTime = time = unscaledTime = frameRealtime = 0f;
             onWallClock = false;
             frameCount = 0;
             timeScale = 1f;
@@ -48,7 +47,6 @@ namespace UnityEngine
             frameRealtime += elapsed;
             frameClock = clock.Elapsed;
             onWallClock = capStep;
-            unscaledDeltaTime = step;
             unscaledTime += step;
             deltaTime = step * timeScale;
             time += deltaTime;
