@@ -41,6 +41,8 @@ public class BGMPlayer : SingletonMonoBehaviour<BGMPlayer>
     private float masterVolume = 1;
 
     private Coroutine fadeInCoroutine;
+
+    private Coroutine loadAndPlayCoroutine;
     
     private Coroutine fadeOutCoroutine;
     
@@ -104,7 +106,7 @@ public class BGMPlayer : SingletonMonoBehaviour<BGMPlayer>
         // If the free channel is still audible, the request is dropped and the current clip name
         // is left unchanged.
         if(audioSources[currentChannel].isPlaying) { return; }
-        StartCoroutine(AsyncLoadAndPlayAudio(fileName, fadeinDuration, fadeinDelay, currentChannel, isLoop));
+        loadAndPlayCoroutine = StartCoroutine(AsyncLoadAndPlayAudio(fileName, fadeinDuration, fadeinDelay, currentChannel, isLoop));
 
         // The toggle and the name change happen at once, before the clip has loaded.
         nextChannel = 1 - nextChannel; // トグル
@@ -113,6 +115,17 @@ public class BGMPlayer : SingletonMonoBehaviour<BGMPlayer>
 
     public void Stop(float fadeoutDuration = 1)
     {
+        // A track still loading or waiting out its fade-in delay never starts.
+        if (loadAndPlayCoroutine != null)
+        {
+            StopCoroutine(loadAndPlayCoroutine);
+            loadAndPlayCoroutine = null;
+        }
+        if (fadeInCoroutine != null)
+        {
+            StopCoroutine(fadeInCoroutine);
+            fadeInCoroutine = null;
+        }
         int prevChannel = 1 - nextChannel;
         if (audioSources[prevChannel].isPlaying)
         {
@@ -248,7 +261,8 @@ public class BGMPlayer : SingletonMonoBehaviour<BGMPlayer>
         AudioClip audioClip = resReq.asset as AudioClip;
         if(audioClip != null)
         {
-            audioClips.Add(fileName, audioClip);
+            // Two overlapping loads of one name both arrive here.
+            audioClips[fileName] = audioClip;
         }
     }
 

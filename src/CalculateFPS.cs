@@ -43,14 +43,13 @@ namespace TelvaBex
                 // After a resume, the window starts again so the pause is not counted in a
                 // reading.
                 fpsNextPeriod = Time.realtimeSinceStartup + FpsMeasurePeriod;
+                fpsAccumulator = 0;
             }
         }
 
         void Update()
         {
             fpsAccumulator++;
-            // The count is not reset on resume, so the first window afterwards also includes
-            // frames from before the pause.
             if (Time.realtimeSinceStartup > fpsNextPeriod)
             {
                 // For example, 29 frames in 0.5 s gives 58. Integer truncation drops any fraction.

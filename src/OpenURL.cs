@@ -14,15 +14,20 @@ namespace TelvaBex
         [SerializeField] string urlNameForAndroid = string.Empty;
 
         /// <summary>
-        /// Only the Android field is used here; if it is empty an empty string goes to
+        /// The field for the running platform is used; if it is empty an empty string goes to
         /// Application.OpenURL.
         /// </summary>
         public void Run()
         {
             string URLName = string.Empty;
 
+            // iOS
+            if (Application.platform == RuntimePlatform.IPhonePlayer)
+            {
+                URLName = urlNameForIOS;
+            }
             // Android
-            if (urlNameForAndroid.Length > 0)
+            else if (urlNameForAndroid.Length > 0)
             {
                 URLName = urlNameForAndroid;
             }

@@ -10,8 +10,8 @@ namespace TelvaBex
 
         public void Run()
         {
-            // A random number from 1 to 9999 makes repeat names less likely, but a match with an
-            // older file is possible.
+            // A random number from 1 to 9999 makes repeat names less likely; an older file with the
+            // same name is deleted before the capture.
             string fileName = "screenshot" + UnityEngine.Random.Range(1,10000) + ".png";
 
             StartCoroutine(CaptureScreenshotAndSend(fileName));
@@ -27,6 +27,7 @@ namespace TelvaBex
             isRunning	=	true;
 
             string   filePath = Path.Combine(Application.persistentDataPath, fileName);
+            File.Delete(filePath);
 
             // With a bare file name the screenshot is written under persistentDataPath on mobile,
             // which is where filePath points.

@@ -133,6 +133,9 @@ namespace TelvaBex
 
         public void StopAndUnloadAudioClip()
         {
+            // Running fades are ended first, so the stops below are not dropped as repeats.
+            StopAllCoroutines();
+            audioStopRequests.Clear();
             foreach (var audioSource in audioSources)
             {
                 audioSource.clip = null;

@@ -174,14 +174,12 @@ namespace TelvaBex
 
         public static byte[] ToBytes(string str)
         {
-            // Encoding.Default depends on the platform, so bytes written on one platform may
-            // decode differently on another.
-            return System.Text.Encoding.Default.GetBytes(str);
+            return System.Text.Encoding.UTF8.GetBytes(str);
         }
 
         public static SaveData FromBytes(byte[] bytes)
         {
-            return FromString(System.Text.Encoding.Default.GetString(bytes));
+            return FromString(System.Text.Encoding.UTF8.GetString(bytes));
         }
         #endregion // Public methods
     } // class SaveData

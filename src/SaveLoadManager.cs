@@ -11,8 +11,8 @@ namespace TelvaBex
     {
         #region Const / static / delegate
         /// <summary>
-        /// Plain key is only read, as a fallback when no encrypted pair exists; saving always
-        /// writes the encrypted pair.
+        /// Plain key is only read, as a fallback when no encrypted pair exists, and deleted with
+        /// the save; saving always writes the encrypted pair.
         /// </summary>
         private const string PlayerPrefsKeyPlain = "PASD"; // plain
         private const string PlayerPrefsKeyEncrypt = "PASDE"; // encrypt = PlayerPrefsKeyPlain + "E"
@@ -115,13 +115,10 @@ namespace TelvaBex
             PlayerPrefs.Save();
         }
 
-        /// <summary>
-        /// The plain key is left in place, so after deletion a later load can fall back to an old
-        /// plain save.
-        /// </summary>
         void DeleteFromLocal()
         {
             // セーブデータを削除
+            PlayerPrefs.DeleteKey(PlayerPrefsKeyPlain);
             PlayerPrefs.DeleteKey(PlayerPrefsKeyEncrypt);
             PlayerPrefs.DeleteKey(PlayerPrefsKeyEncryptPass);
             PlayerPrefs.Save();

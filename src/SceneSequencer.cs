@@ -408,14 +408,13 @@ namespace TelvaBex
         }
 
         /// <summary>
-        /// The target list is set before the busy check, so a refused call still replaces the
-        /// target used by the load that is already running.
+        /// A call refused while a load is running leaves that load's target list as it is.
         /// </summary>
         public
         void
         StartChangeScene(SceneList sceneList)
         {
-            targetSceneList = sceneList;
+            if (!IsLoading) { targetSceneList = sceneList; }
             StartChangeSceneInner();
         }
 
@@ -423,7 +422,7 @@ namespace TelvaBex
         void
         StartChangeSceneToLoading(SceneList sceneList)
         {
-            targetSceneList = sceneList;
+            if (!IsLoading) { targetSceneList = sceneList; }
             // The loading dialogue is created even when a load is already running and the call is
             // refused.
             DialogueManager.Instance.CreatePopUpDialogue(loadingDialogue, DialogueManager.DialogueType.FrontUI);
@@ -436,7 +435,7 @@ namespace TelvaBex
         void
         StartTitle()
         {
-            targetSceneList = titleScene;
+            if (!IsLoading) { targetSceneList = titleScene; }
             StartChangeSceneInner();
         }
 

@@ -85,9 +85,9 @@ namespace TelvaBex
 
             playAnimation = true;
 
-            // When fadeColor is already black no fade starts, and finished keeps its previous
-            // value.
-            if (fadeColor != Color.black)
+            // When the screen is already covered in black no fade starts, and finished keeps its
+            // previous value.
+            if (fadeColor != Color.black || fadeAlpha != 1f)
             {
                 fadeColor = Color.black;
                 StartFadeOut();

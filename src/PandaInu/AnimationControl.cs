@@ -30,6 +30,8 @@ namespace TelvaBex.PandaInu
 
         private bool isFadeAnimation;
 
+        private Sequence fadeSequence;
+
         public bool IsFadeAnimation { get { return isFadeAnimation; } }
 
         public string AnimationTag { get { return animationTag; } }
@@ -179,6 +181,13 @@ namespace TelvaBex.PandaInu
         {
             isFadeAnimation = true;
 
+            // A fade still running, such as a Hide before this Show, is dropped unfinished, so its
+            // completion can't undo the new fade.
+            if (fadeSequence != null)
+            {
+                fadeSequence.Kill();
+            }
+
             var startAlpha = new float[spriteMeshInstances.Length];
 
             // Start alphas are captured per mesh so a fade started mid-fade continues from the
@@ -193,6 +202,7 @@ namespace TelvaBex.PandaInu
             // DOTween tweens a dummy elapsed time from 0 to fadeTime; rate = time / fadeTime,
             // clamped to 0..1, drives the lerp for every mesh.
             var fadeSewuence = DOTween.Sequence().SetEase(Ease.Linear); 
+            fadeSequence = fadeSewuence;
             fadeSewuence.Append(DOTween.To(() => elapsedTime, (time) => rate = Mathf.Clamp01(time / fadeTime), fadeTime, fadeTime));
             fadeSewuence.OnUpdate(() =>
             {
@@ -233,8 +243,7 @@ namespace TelvaBex.PandaInu
 
             foreach (var t in transform)
             {
-                // Substring(0,7) throws for any child whose name is shorter than seven characters.
-                if (((Transform)t).name.Substring(0,7) == "Chara02")
+                if (((Transform)t).name.StartsWith("Chara02"))
 				{
                     hideObject = ((Transform)t).gameObject;
                     stopAnimatior = ((Transform)t).GetComponent<Animator>();

@@ -405,10 +405,9 @@ namespace TelvaBex.PandaInu
 
         private void OnDestroy()
         {
-            // Throws if destroyed before the next frame, while the animation objects are still
-            // null.
-            friendIdleAnimation.AnimationDisposableClear();
-            charaIdleAnimation.AnimationDisposableClear();
+            // The animation objects are still null if destroyed before the next frame.
+            friendIdleAnimation?.AnimationDisposableClear();
+            charaIdleAnimation?.AnimationDisposableClear();
             friendCreateCompositeDisposable.Clear();
             charaClothesCompositeDisposable.Clear();
         }

@@ -135,9 +135,8 @@ namespace TelvaBex.PandaInu
                 .Subscribe(_ =>
                 {
                     float endPos = moveContent.localPosition.x;
-                    // Compares absolute offsets. Content x is 0 or negative, so delta > 0 means
-                    // moving toward page one.
-                    float delta = Mathf.Abs(startPos) - Mathf.Abs(endPos);
+                    // delta > 0 means the content moved right, toward page one.
+                    float delta = endPos - startPos;
                     if (Mathf.Abs(delta) < thresholdValue)
                     {
                         // A swipe under the threshold re-runs the tween to the current page,
@@ -146,8 +145,7 @@ namespace TelvaBex.PandaInu
                     }
                     else
                     {
-                        // At either end, the Left/Right guard returns early and no snap-back runs.
-                        // The content stays where it was dragged.
+                        // At either end, the Left/Right guard snaps back to the current page.
                         if (delta > 0)
                         {
                             OnClickLeftButton();
@@ -167,6 +165,7 @@ namespace TelvaBex.PandaInu
 
             if (scrollCount <= 0)
             {
+                PageScroll();
                 return;
             }
             scrollCount--;
@@ -177,6 +176,7 @@ namespace TelvaBex.PandaInu
         {
             if (scrollCount >= maxScrollCount)
             {
+                PageScroll();
                 return;
             }
             scrollCount++;

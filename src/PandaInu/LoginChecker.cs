@@ -22,8 +22,8 @@ namespace TelvaBex.PandaInu
 
             var prevDate = new DateTime(savedata.prevLoginDateTime);
 
-            // 前回のログイン日時と、今の日時の差を取る
-            TimeSpan difference = now - prevDate;
+            // 前回のログイン日と、今日の差を取る
+            TimeSpan difference = now.Date - prevDate.Date;
 
             // 日付が変わっていたら
             if(difference.Days >= 1)

@@ -76,7 +76,8 @@ namespace TelvaBex.PandaInu
         }
 
         /// <summary>現在の板タイプ</summary>
-        BordType bordType = BordType.Characters;
+        // Starts on the other tab, so that Initialize's switch to Characters is applied.
+        BordType bordType = BordType.BackGround;
 
         /// <summary>仮の選択状態</summary>
         RearrangingSystemSupporter.EditSelectType editSelectTypeTemp = RearrangingSystemSupporter.EditSelectType.None;

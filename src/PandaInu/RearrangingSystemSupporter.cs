@@ -252,9 +252,9 @@ namespace TelvaBex.PandaInu
             float maxCount = 360f / SingletonMonoBehaviour<GameData>.Instance.Storage.autoSetAngle;
             for (int i = 0; i <= maxCount; i++)
             {
-                // Candidates are multiples of 90. A z value within rotationShakeWidth of one snaps
-                // exactly onto it.
-                var angles = (int)i * 90f;
+                // Candidates are multiples of autoSetAngle. A z value within rotationShakeWidth of
+                // one snaps exactly onto it.
+                var angles = i * SingletonMonoBehaviour<GameData>.Instance.Storage.autoSetAngle;
                 if (resultEuler.z < angles + SingletonMonoBehaviour<GameData>.Instance.Storage.rotationShakeWidth
                     && resultEuler.z > angles - SingletonMonoBehaviour<GameData>.Instance.Storage.rotationShakeWidth)
                 {

@@ -235,7 +235,7 @@ namespace TelvaBex.PandaInu
 
 			// Moves the edit target marker back to the default position along with the room.
 			supporter.SetTransformTargetObject(
-				SingletonMonoBehaviour<GameData>.Instance.Storage.charaDefaultPosition);
+				SingletonMonoBehaviour<GameData>.Instance.Storage.roomDefaultPosition);
 		}
 
 		/// <summary>
@@ -275,30 +275,31 @@ namespace TelvaBex.PandaInu
 		private IEnumerator LoadRoomTexture(string loadFilePath)
 		{
 			// UnityWebRequest needs a URI, so the local path is prefixed with the file scheme.
-			this.texturePath = "file://" + loadFilePath;
-			using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(this.texturePath))
+			string loadPath = "file://" + loadFilePath;
+			using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(loadPath))
 			{
 				yield return www.SendWebRequest();
-
-				// 使用していたテクスチャを解放
-				if (roomSpriteSouceTemp != null)
-				{
-					Destroy(roomSpriteSouceTemp);
-				}
-				if (roomSpriteTemp != null)
-				{
-					Destroy(roomSpriteTemp);
-				}
 
 				SingletonMonoBehaviour<GameData>.Instance.IsLoadRoomTexture = false;
 				if (www.isHttpError || www.isNetworkError)
 				{
+					// The photo shown before stays, with its textures and path, so
+					// SaveRoomRearranging does not store a failed file.
 					Debug.LogError($"isHttpError = {www.isHttpError} : isNetworkError = {www.isNetworkError}");
-					// Clears the path so SaveRoomRearranging does not store a failed file.
-					this.texturePath = string.Empty;
 				}
 				else
 				{
+					// 使用していたテクスチャを解放
+					if (roomSpriteSouceTemp != null)
+					{
+						Destroy(roomSpriteSouceTemp);
+					}
+					if (roomSpriteTemp != null)
+					{
+						Destroy(roomSpriteTemp);
+					}
+
+					this.texturePath = loadPath;
 					roomSpriteSouceTemp = DownloadHandlerTexture.GetContent(www);
 
 					var roomOriginScale = Utility.CalcRoomOriginReSize(

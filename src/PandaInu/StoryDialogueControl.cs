@@ -133,8 +133,8 @@ namespace TelvaBex.PandaInu
                 // ドラッグ終了した位置
                 var endPos = moveContent.localPosition.x;
 
-                // ドラッグ開始地点－ドラッグ終了地点
-                var dragValue = Mathf.Abs(startPos) - Mathf.Abs(endPos);
+                // ドラッグ終了地点－ドラッグ開始地点
+                var dragValue = endPos - startPos;
 
                 // 指定した大きさ(移動する距離の8分の1の距離以内)の時は元の位置へ戻す
                 if (Mathf.Abs(dragValue) < thresholdValue)
@@ -159,9 +159,10 @@ namespace TelvaBex.PandaInu
         // 左スクロールボタンを押した時
         private void OnClickLeftButton()
         {
-            // At the first page this is a no-op, so a drag past the edge does not snap back.
+            // At the first page a drag past the edge snaps back.
             if (scrollCount <= 0)
             {
+                PageScroll();
                 return;
             }
             scrollCount--;
@@ -175,6 +176,7 @@ namespace TelvaBex.PandaInu
         {
             if (scrollCount >= maxScrollCount)
             {
+                PageScroll();
                 return;
             }
             scrollCount++;

@@ -29,7 +29,7 @@ namespace TelvaBex.PandaInu
 			Array.Copy(array, shuffled, size);
 
 			for (int i = 0; i < array.Length; i++) {
-				int shuffle = UnityEngine.Random.Range(0, array.Length);
+				int shuffle = UnityEngine.Random.Range(i, array.Length);
 				T swapValue = shuffled[shuffle];
 				shuffled[shuffle] = shuffled[i];
 				shuffled[i] = swapValue;
@@ -121,8 +121,8 @@ namespace TelvaBex.PandaInu
 			}
 
 			int secondsOfDay = 24 * 3600;
-			var   now=currentTime.TimeOfDay;
-			var   pre=previousTime.TimeOfDay;
+			var   now=new TimeSpan(currentTime.Ticks);
+			var   pre=new TimeSpan(previousTime.Ticks);
 			double nowCount=now .TotalSeconds/secondsOfDay;
 			double preCount=pre .TotalSeconds/secondsOfDay;
 			return (int)(nowCount-preCount);

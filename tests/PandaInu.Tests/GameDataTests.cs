@@ -80,8 +80,8 @@ namespace PandaInu.Tests
             Game.PurchaseAddOn(AddOn.AnimationPack0002);
             Game.IsDisableReviewDialog = true;
             Game.RecordData.TapCount = 42;
-            // The last login was yesterday: the relaunch is the second day in a row.
-            Game.GetSaveData().prevLoginDateTime = DateTime.Now.AddDays(-1).Ticks;
+            // The last login was late yesterday, less than a day ago: the relaunch is the second day in a row.
+            Game.GetSaveData().prevLoginDateTime = DateTime.Today.AddMinutes(-1).Ticks;
             BigInteger hearts = Game.CurrentHoldProduction;
             double adWait = Game.CalcShowAdBoostTime();
 

@@ -41,6 +41,14 @@ namespace PandaInu.Tests
         {
             BootHome();
             Assert.Contains("Chara01Idle01", Shown());
+            // A pose shown again while it still fades out stays shown.
+            var idle = UnityEngine.Object.FindObjectsOfType<AnimationControl>().Single(control => Player.Driver.Plain(control.name) == "Chara01Idle01");
+            idle.Hide(AnimationManager.CharaAnimationSpeed);
+            Driver.Wait(0.1f);
+            idle.Show(AnimationManager.CharaAnimationSpeed);
+            Driver.Wait(0.5f);
+            Assert.Contains("Chara01Idle01", Shown());
+            Assert.False(idle.IsFadeAnimation);
             var panda = Game.CharaAnimationDataArray[AnimationManager.PandaIndex].AnimationData;
             var dog = Game.CharaAnimationDataArray[AnimationManager.UmekitiIndex].AnimationData;
             // Idle01 out of the draw: the next switch (6 to 12 s) shows another pose. The dog keeps to Idle01 for now.
@@ -146,13 +154,19 @@ namespace PandaInu.Tests
             var before = Game.CharaPlacementDataArray;
             Driver.Run("tap memoButton");
             Driver.Run("tap layoutButton");
+            // The editor opens on the characters tab: its board in front and only its tab lit.
+            var dialogue = Find("charactersBord").transform.parent;
+            Assert.Equal("charactersBord", dialogue.GetChild(dialogue.childCount - 1).name);
+            Assert.Equal(Color.black, Find("backGroundTabButton").GetComponent<UnityEngine.UI.Image>().color);
             Driver.Run("tap charaSelectButton");
+            // Turns snap to every autoSetAngle degrees.
+            Game.Storage.autoSetAngle = 45;
             var point = Player.Driver.ScreenPosition(Find("CharaPoint"));
             Driver.Run(FormattableString.Invariant($"press {point.x} {point.y} CharaPoint"));
             Driver.Run(FormattableString.Invariant($"move {point.x + 200} {point.y + 100}"));
             Driver.Run("release");
             Driver.Run("pinch 1.5");
-            Driver.Run("twist 30");
+            Driver.Run("twist 43");
             Driver.Run("tap backGroundTabButton");
             Driver.Run("tap roomSelectButton[2]");
             Driver.Run("tap okButton");
@@ -161,7 +175,7 @@ namespace PandaInu.Tests
             var saved = Game.CharaPlacementDataArray;
             Assert.True(saved.Position.x > before.Position.x + 1f);
             Assert.True(saved.Scale.x > before.Scale.x);
-            Assert.InRange(saved.EulerAngle.z, 10f, 60f);
+            Assert.Equal(45f, saved.EulerAngle.z, 2);
             // The room is rebuilt from the saved placement and the chosen preset.
             var parent = Find("CharaParent").transform;
             Assert.Equal(saved.Position, parent.position);

@@ -179,6 +179,7 @@ namespace PandaInu.Tests
             Assert.Equal("2", Text("pageMaxText"));
             Assert.Equal("1", Text("pageCurrentText"));
             Assert.Null(Driver.Find("leftButton"));
+            SwipeRightStaysOnTheFirstPage();
 
             Tap("rightButton");
             Driver.Wait(1f);
@@ -208,13 +209,24 @@ namespace PandaInu.Tests
             Assert.Equal(DialogueManager.MenuType.Home, DialogueManager.Instance.SelectMenu);
         }
 
+        /// <summary>A drag right past the threshold on the first page: the page stays.</summary>
+        private void SwipeRightStaysOnTheFirstPage()
+        {
+            base.Driver.Press(300f, 800f, "triggerObject");
+            base.Driver.Move(700f, 800f);
+            base.Driver.Release();
+            Driver.Wait(1f);
+            Assert.Equal("1", Text("pageCurrentText"));
+        }
+
         [Fact]
-        public void HowtoPagesByButtons()
+        public void HowtoPagesByButtonsAndSwipes()
         {
             OpenMemo();
             Open<HowtoDialogueControl>("howtoButton");
             Assert.Equal(Resources.Load<HowtoSpriteData>("Data/HowtoSpriteData").howtoSprites.Length.ToString(), Text("pageMaxText"));
             Assert.Equal(Localized("howto_msg_1_1"), Text("howtoText1[1]"));
+            SwipeRightStaysOnTheFirstPage();
 
             Tap("rightButton");
             Driver.Wait(1f);

@@ -41,6 +41,14 @@ namespace PandaInu.Tests
         }
 
         [Fact]
+        public void ElapsedDaysCountWholeDaysBetweenTheDates()
+        {
+            var now = new System.DateTime(2026, 3, 10, 9, 0, 0);
+            Assert.Equal(3, Utility.GetElapsedDays(now, now.AddDays(-3)));
+            Assert.Equal(0, Utility.GetElapsedDays(now, now.AddHours(-23)));
+        }
+
+        [Fact]
         public void LoadTrackerAveragesRegisteredScenesAndKeepsLoadTimes()
         {
             var tracker = new SceneLoadTracker();

@@ -290,6 +290,9 @@ namespace PandaInu.Tests
             Assert.True(File.Exists(share.Substring(share.IndexOf("image=") + 6)));
 
             Driver.Run("tap stopBGMButton");
+            // Played again and stopped while it waits out its fade-in delay: it never starts.
+            Driver.Run("tap playBGMButton");
+            Driver.Run("tap stopBGMButton");
             Driver.Wait(2f);
             Assert.False(BGMPlayer.Instance.IsPlaying());
         }

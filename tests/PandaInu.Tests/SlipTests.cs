@@ -91,9 +91,17 @@ namespace PandaInu.Tests
         }
 
         [Fact]
-        public void PhotoThatFailsToLoadFreesTheRoomPicker()
+        public void PhotoThatFailsToLoadFreesTheRoomPickerAndKeepsTheLastPhoto()
         {
             OpenRoomLayout();
+            string loaded = Path.Combine(SaveFolder, "room1.png");
+            File.WriteAllBytes(loaded, new byte[] { 1 });
+            Driver.Run("tap cameraRollButton");
+            Assert.True(Unimgpicker.Answer(loaded));
+            Driver.Wait(0.2f);
+            var shown = Player.Driver.Find("roomSprite").GetComponent<SpriteRenderer>().sprite;
+            Assert.Equal("room1", shown.texture.name);
+
             Driver.Run("tap cameraRollButton");
             // The file exists, but its "#" cuts the file URI the loader builds, so the load fails.
             string photo = Path.Combine(SaveFolder, "room#1.png");
@@ -103,6 +111,10 @@ namespace PandaInu.Tests
             Assert.True(Unimgpicker.Answer(photo));
             Driver.Wait(0.2f);
             Assert.False(GameData.Instance.IsLoadRoomTexture);
+            // The photo loaded before is still shown, and OK keeps it with its file.
+            Assert.True(shown != null);
+            Driver.Run("tap okButton");
+            Assert.Equal("file://" + loaded, GameData.Instance.RoomTextureFilePath);
         }
     }
 }

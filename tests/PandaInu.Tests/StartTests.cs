@@ -19,6 +19,13 @@ namespace PandaInu.Tests
             Assert.True(SceneManager.GetSceneByName("Common").isLoaded);
             Assert.Equal(DialogueManager.MenuType.Home, DialogueManager.Instance.SelectMenu);
             Assert.Equal("0", Player.Driver.Find("scoreText").GetComponent<TextMeshProUGUI>().text);
+
+            // After the title's loading cycle has faded in, the loading animation covers the screen again.
+            WaitUntil(() => !SceneSequencer.Instance.IsLoading);
+            TransitionScreen.Instance.StartLoadingAnimation();
+            Assert.False(TransitionScreen.Instance.finished);
+            WaitUntil(() => TransitionScreen.Instance.finished);
+            Assert.Equal(1f, TransitionScreen.Instance.fadeAlpha);
         }
 
         [Fact]
