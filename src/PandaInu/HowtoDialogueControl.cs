@@ -122,7 +122,7 @@ namespace TelvaBex.PandaInu
                     // Touching mid-tween freezes the scroll where it is and refreshes the buttons.
                     if (scrollSequence != null && scrollSequence.IsPlaying())
                     {
-                        scrollSequence.Pause();
+                        scrollSequence.Kill();
                         ScrollButtonSetActive();
                     }
                     startPos = moveContent.localPosition.x;
@@ -185,10 +185,10 @@ namespace TelvaBex.PandaInu
 
         private void PageScroll()
         {
-            // A running tween is paused so it can't fight the new one.
+            // A running tween is killed so it can't fight the new one.
             if (scrollSequence != null && scrollSequence.IsPlaying())
             {
-                scrollSequence.Pause();
+                scrollSequence.Kill();
             }
 
             scrollSequence = DOTween.Sequence();

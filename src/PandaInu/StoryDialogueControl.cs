@@ -106,7 +106,7 @@ namespace TelvaBex.PandaInu
         // スクロールタッチ開始時
         private void SetTriggerPointerDown()
         {
-            // A touch pauses any running slide, so the content stays where the finger caught it.
+            // A touch stops any running slide, so the content stays where the finger caught it.
             observableEventTrigger.OnPointerDownAsObservable().Subscribe(_ =>
            {
                // クリック時にスクロールのアニメーションを中断する
@@ -115,7 +115,7 @@ namespace TelvaBex.PandaInu
                    if (scrollSequence.IsPlaying())
                    {
                        // アニメーションが再生中なら停止する
-                       scrollSequence.Pause();
+                       scrollSequence.Kill();
                        ScrollButtonSetActive();
                    }
                }
@@ -191,9 +191,8 @@ namespace TelvaBex.PandaInu
             {
                 if (scrollSequence.IsPlaying())
                 {
-                    // A paused earlier sequence is dropped unfinished, and its OnComplete never
-                    // runs.
-                    scrollSequence.Pause();
+                    // The earlier sequence is killed unfinished, and its OnComplete never runs.
+                    scrollSequence.Kill();
                 }
             }
 
