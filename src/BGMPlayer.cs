@@ -271,7 +271,7 @@ public class BGMPlayer : SingletonMonoBehaviour<BGMPlayer>
         base.Awake();
 
         // 汎用AudioSource
-        var s = new GameObject("AudioSource", typeof(AudioSource));
+        var audioSourceObject = new GameObject("AudioSource", typeof(AudioSource));
 
         // チャンネル0用
         // チャンネル1用
@@ -279,7 +279,7 @@ public class BGMPlayer : SingletonMonoBehaviour<BGMPlayer>
         {
             // Copies a template and then destroys the original, so only the two child sources
             // remain.
-            var obj = Instantiate(s, this.transform) as GameObject;
+            var obj = Instantiate(audioSourceObject, this.transform);
 
             var audioSource = obj.GetComponent<AudioSource>();
             audioSource.volume = GetVolume();
@@ -289,7 +289,7 @@ public class BGMPlayer : SingletonMonoBehaviour<BGMPlayer>
             audioVolumeFadeRate[i] = 1f;
         }
 
-        DestroyImmediate(s);
+        DestroyImmediate(audioSourceObject);
 
         // ロード
         foreach (string preLoadFileName in preLoadClipFileName)

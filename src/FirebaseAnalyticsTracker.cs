@@ -71,13 +71,12 @@ namespace TelvaBex
         public static void SetCurrentScreen(string screenName)
         {
             // The same prefixed string is used as both screen name and screen class.
-            string screenClass = DebugPrefix + screenName;
-            string screenData = screenClass;
+            string dataName = DebugPrefix + screenName;
             arguments.Enqueue(
                 new Argument()
                 {
-                    screenName = screenClass,
-                    screenClass = screenData,
+                    screenName = dataName,
+                    screenClass = dataName,
                 }
             );
         }

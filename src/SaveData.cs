@@ -155,14 +155,14 @@ namespace TelvaBex
         }
 
         /// <summary>
-        /// Returns the value named iv, not password; SaveToLocal stores that value with the
-        /// password, and loading passes it back to the decrypt call.
+        /// Returns the Base64 ciphertext; password receives the IV, which SaveToLocal stores with
+        /// it and loading passes back to the decrypt call.
         /// </summary>
         public static string ToEncryptString(string str, out string password)
         {
-            string iv = "";
-            Cryptography.EncryptAesBase64(str, out password, out iv);
-            return iv;
+            string base64 = "";
+            Cryptography.EncryptAesBase64(str, out password, out base64);
+            return base64;
         }
 
         public static SaveData FromEncryptString(string encryptStr, string password)
