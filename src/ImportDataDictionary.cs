@@ -36,7 +36,7 @@ namespace TelvaBex
 
             return SampleExcelDataDictionary.Find(importName);
         }
-        public PandaInu.LocalizeTextExcelData LocalizeTextExcelData(string importName)
+        public PandaInu.LocalizeTextExcelData FindLocalizeTextExcelData(string importName)
         {
             if (LocalizeTextExcelDataDictionary == null)
             {
