@@ -54,16 +54,16 @@ namespace TelvaBex.PandaInu
             // The cover is shown exactly when the character is hidden, and toggling keeps it that
             // way.
             umekichiUnVisibleCover.enabled = !charaplaceDataTemp.IsChara02Enabled;
-            var itemNode = Instantiate(charaPointPrefab, targetTransform);
-            charaPoint = itemNode.GetComponent<CharacterPoint>();
+            var pointObject = Instantiate(charaPointPrefab, targetTransform);
+            charaPoint = pointObject.GetComponent<CharacterPoint>();
             charaPoint.SetEnebleCharaSprite(charaplaceDataTemp.IsChara02Enabled);
             charaPoint.SetEnableTapPoint(false);
             charaPoint.SetEnebleSelectFrame(false);
             charaPoint.SetTargetTransform(charaplaceDataTemp.Position, charaplaceDataTemp.EulerAngle, charaplaceDataTemp.Scale);
             charaPoint.SetPivotPosition();
 
-            var itemNode2 = Instantiate(charaNodePrefab, content);
-            charaNode = itemNode2.GetComponent<RearrangingCharaNode>();
+            var nodeObject = Instantiate(charaNodePrefab, content);
+            charaNode = nodeObject.GetComponent<RearrangingCharaNode>();
             charaNode.SetEnableSelectFrame(true);
             charaNode.SetEnableUmekitiImage(charaplaceDataTemp.IsChara02Enabled);
             charaNode.OnClickSelectButton(() =>
@@ -74,9 +74,9 @@ namespace TelvaBex.PandaInu
             });
             // The handlers subscribe before CharaSelect runs, so the first selection already
             // reaches the edit guards.
-            SetObservableFriendMoving();
-            SetObservableFriendScaling();
-            SetObservableFriendRotation();
+            SetObservableCharaMoving();
+            SetObservableCharaScaling();
+            SetObservableCharaRotation();
             SetObservableSelectCancel();
             // Starts with the character selected, unless the supporter already had Chara selected.
             // In that case this toggles it off.
@@ -86,8 +86,8 @@ namespace TelvaBex.PandaInu
         {
             // The stored position is pivot based. The offset between the rotation pivot and the
             // object is added so the save records the shown spot.
-            Vector3 rotationRate = charaPoint.GetRotatePivotDifferencePosition();
-            charaplaceDataTemp.Position += rotationRate;
+            Vector3 pivotDifference = charaPoint.GetRotatePivotDifferencePosition();
+            charaplaceDataTemp.Position += pivotDifference;
             charaplaceDataTemp.SortingLayerNumber = charaPoint.GetSortingLayerNumber();
             SingletonMonoBehaviour<GameData>.Instance.SaveCharaPlacementData(charaplaceDataTemp);
         }
@@ -145,11 +145,11 @@ namespace TelvaBex.PandaInu
         {
             // A tap toggles selection. If Chara was selected, it becomes None and editing stops.
             // Otherwise Chara is selected.
-            var flag = supporter.SelectType.Value == RearrangingSystemSupporter.EditSelectType.Chara;
-            supporter.SelectType.Value = flag ? RearrangingSystemSupporter.EditSelectType.None : RearrangingSystemSupporter.EditSelectType.Chara;
-            isEdit = !flag;
-            charaPoint.SetEnebleSelectFrame(!flag);
-            charaPoint.SetEnableTapPoint(!flag);
+            var wasSelected = supporter.SelectType.Value == RearrangingSystemSupporter.EditSelectType.Chara;
+            supporter.SelectType.Value = wasSelected ? RearrangingSystemSupporter.EditSelectType.None : RearrangingSystemSupporter.EditSelectType.Chara;
+            isEdit = !wasSelected;
+            charaPoint.SetEnebleSelectFrame(!wasSelected);
+            charaPoint.SetEnableTapPoint(!wasSelected);
             supporter.SelectFrameFadeAnimation(isEdit, charaNode.SelectFrame);
         }
         private void SetObservableSelectCancel()
@@ -164,10 +164,10 @@ namespace TelvaBex.PandaInu
             }).AddTo(this);
         }
 
-        private void SetObservableFriendMoving()
+        private void SetObservableCharaMoving()
         {
             var observableTriggerBtn = charaPoint.gameObject.AddComponent<ObservableEventTrigger>();
-            Vector3 tapPositon = Vector3.zero;
+            Vector3 tapPosition = Vector3.zero;
             // A drag only starts when no other placement move is running, so two objects can't
             // move at once.
             observableTriggerBtn.OnPointerDownAsObservable()
@@ -176,20 +176,19 @@ namespace TelvaBex.PandaInu
                 .Subscribe(_ =>
                 {
                     supporter.IsPlaceMove = true;
-                    tapPositon = supporter.TapWorldPosition();
+                    tapPosition = supporter.TapWorldPosition();
                 }).AddTo(this);
 
             observableTriggerBtn.OnDragAsObservable()
                 .Where(_ => CanCharaEdit())
                 .Where(_ => supporter.IsPlaceMove)
                 .Where(_ => supporter.CanPlaceMoving())
-                .Subscribe(a =>
+                .Subscribe(_ =>
                 {
                     //--move
-                    var vec = supporter.TapWorldPosition() - tapPositon;
                     // The offset is measured from the working copy's position, which updates only
                     // on pointer up. So each drag is relative to where it began.
-                    var pos = charaplaceDataTemp.Position + (supporter.TapWorldPosition() - tapPositon);
+                    var pos = charaplaceDataTemp.Position + (supporter.TapWorldPosition() - tapPosition);
                     charaPoint.transform.position = FitScreenRange(pos);
                 }).AddTo(this);
 
@@ -202,9 +201,9 @@ namespace TelvaBex.PandaInu
                  SetUpPlacePosition();
              }).AddTo(this);
         }
-        private void SetObservableFriendScaling()
+        private void SetObservableCharaScaling()
         {
-            var pos = supporter.GetObservableScaling();
+            var scaling = supporter.GetObservableScaling();
             var stop = supporter.GetStopObservaleTransform();
             this.UpdateAsObservable()
             .Where(_ => CanCharaEdit())
@@ -216,7 +215,7 @@ namespace TelvaBex.PandaInu
                 SetUpPlacePosition();
                 // Pairs each value with the next one to get consecutive samples, until the stop
                 // stream fires.
-                Observable.Zip(pos, pos.Skip(1)).TakeUntil(stop).Subscribe(length =>
+                Observable.Zip(scaling, scaling.Skip(1)).TakeUntil(stop).Subscribe(length =>
                 {
                     var scale = supporter.CalcScalingValue(length[0], length[1], charaPoint.TargetScale, RearrangingSystemSupporter.EditSelectType.Chara);
                     charaPoint.TargetScale = scale;
@@ -226,7 +225,7 @@ namespace TelvaBex.PandaInu
                 });
             }).AddTo(this);
         }
-        private void SetObservableFriendRotation()
+        private void SetObservableCharaRotation()
         {
             var rotate = supporter.GetObservableRotation();
             var stop = supporter.GetStopObservaleTransform();

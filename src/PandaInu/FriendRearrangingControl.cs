@@ -109,10 +109,10 @@ namespace TelvaBex.PandaInu
                 var targetPoint = Instantiate(friendPointPrefab, targetTransform);
 
                 // タップ用当たり判定のクラス取得
-                var character = targetPoint.GetComponent<CharacterPoint>();
+                var characterPoint = targetPoint.GetComponent<CharacterPoint>();
 
                 // クラスリストに追加
-                friendPoints.Add(character);
+                friendPoints.Add(characterPoint);
 
                 // 移動用処理
                 SetObservableFriendMoving(targetPoint, tapPointIndex);
@@ -213,8 +213,8 @@ namespace TelvaBex.PandaInu
                 {
                     // Adds the pivot offset left by rotation or scaling, so the saved position
                     // matches what is shown on screen.
-                    Vector3 valueAddPos = friendPoints[editIndex].GetRotatePivotDifferencePosition();
-                    frienfPlaceDataTemp[editIndex].Position += valueAddPos;
+                    Vector3 pivotDifference = friendPoints[editIndex].GetRotatePivotDifferencePosition();
+                    frienfPlaceDataTemp[editIndex].Position += pivotDifference;
                 }
                 else
                 {
@@ -259,11 +259,11 @@ namespace TelvaBex.PandaInu
             }
 
 
-            int type = (int)editType;
+            int editIndex = (int)editType;
             // 選択枠の表示非表示
-            friendPoints[type].SetEnebleSelectFrame(isVisible);
+            friendPoints[editIndex].SetEnebleSelectFrame(isVisible);
             // 当たり判定の有効化無効化
-            friendPoints[type].SetEnableTapPoint(isVisible);
+            friendPoints[editIndex].SetEnableTapPoint(isVisible);
         }
 
         /// <summary>
@@ -373,14 +373,14 @@ namespace TelvaBex.PandaInu
         {
             // Both streams come from the supporter; each new two-finger touch subscribes to them
             // again until stop fires.
-            var pos = supporter.GetObservableScaling();
+            var scaling = supporter.GetObservableScaling();
             var stop = supporter.GetStopObservaleTransform();
 
             this.UpdateAsObservable().
                 Where(_ => supporter.SelectType.Value == RearrangingSystemSupporter.EditSelectType.Friend).
                 Where(_ => editType != EditType.None).
                 Where(_ => supporter.IsTouchStart(1)).
-                Select(editNumber => (int)editType).
+                Select(_ => (int)editType).
                 Subscribe(editNumber =>
                 {
                     // Saves any drag in progress before a pinch begins, so the position is not
@@ -389,20 +389,20 @@ namespace TelvaBex.PandaInu
 
                     // Zip with Skip(1) pairs each value with the one before it, so the scale is
                     // worked out from the change between two consecutive pinch values.
-                    Observable.Zip(pos, pos.Skip(1)).
+                    Observable.Zip(scaling, scaling.Skip(1)).
                     TakeUntil(stop).
                     Subscribe(length =>
                     {
                         // A pinch cancels dragging, so the pointer-up of that touch does not save
                         // the position again.
                         supporter.IsPlaceMove = false;
-                        var dp = supporter.CalcScalingValue(
+                        var scale = supporter.CalcScalingValue(
                             length[0],
                             length[1],
                             friendPoints[editNumber].TargetScale,
                             RearrangingSystemSupporter.EditSelectType.Friend);
-                        friendPoints[editNumber].TargetScale = dp;
-                        frienfPlaceDataTemp[editNumber].Scale = dp;
+                        friendPoints[editNumber].TargetScale = scale;
+                        frienfPlaceDataTemp[editNumber].Scale = scale;
                     });
                 }).
                 AddTo(this);
@@ -423,7 +423,7 @@ namespace TelvaBex.PandaInu
                 Where(_ => supporter.SelectType.Value == RearrangingSystemSupporter.EditSelectType.Friend).
                 Where(_ => editType != EditType.None).
                 Where(_ => supporter.IsTouchStart(1)).
-                Select(editNumber => (int)editType).
+                Select(_ => (int)editType).
                 Subscribe(editNumber =>
                 {
                     SetUpPlacePosition(editNumber);
@@ -433,13 +433,13 @@ namespace TelvaBex.PandaInu
                     Subscribe(degree =>
                     {
                         supporter.IsPlaceMove = false;
-                        var dp = supporter.CalcRotationEulerAngle(
+                        var eulerAngle = supporter.CalcRotationEulerAngle(
                             degree[0],
                             degree[1],
                             friendPoints[editNumber].TargetTransform);
                         // The angles are read back from the quaternion, so what is stored is the
-                        // normalised form of dp.
-                        friendPoints[editNumber].TargetRotation = Quaternion.Euler(dp);
+                        // normalised form of eulerAngle.
+                        friendPoints[editNumber].TargetRotation = Quaternion.Euler(eulerAngle);
                         frienfPlaceDataTemp[editNumber].EulerAngle =
                             friendPoints[editNumber].TargetRotation.eulerAngles;
                     });
@@ -479,27 +479,27 @@ namespace TelvaBex.PandaInu
                 return;
             }
 
-            bool isNumberInTheInFriendData = false;
+            bool isPlaced = false;
             for (int placeDataIndex = 0; placeDataIndex < frienfPlaceDataTemp.Length; placeDataIndex++)
             {
                 if (frienfPlaceDataTemp[placeDataIndex].FriendNumber == buttomNumber)
                 {
-                    isNumberInTheInFriendData = true;
+                    isPlaced = true;
                     break;
                 }
             }
 
             // A companion already placed either toggles its slot's selection off (if it is the
             // slot being edited) or selects that slot.
-            if (isNumberInTheInFriendData)
+            if (isPlaced)
             {
                 // 配置済みフレンドの選択
                 var type = GetPlacedDataSameEditType(buttomNumber);
-                bool canSelectAgain = editType == type;
+                bool isReclick = editType == type;
                 var index = (int)type;
 
                 // 再クリックかどうか
-                if (canSelectAgain)
+                if (isReclick)
                 {
                     // 再クリック
                     supporter.SelectType.Value = RearrangingSystemSupporter.EditSelectType.None;
@@ -513,7 +513,7 @@ namespace TelvaBex.PandaInu
                 }
 
                 // アニメるかどうか
-                supporter.SelectFrameFadeAnimation(!canSelectAgain, friendNodes[buttomNumber].SelectFrame);
+                supporter.SelectFrameFadeAnimation(!isReclick, friendNodes[buttomNumber].SelectFrame);
             }
             else
             {
@@ -594,9 +594,9 @@ namespace TelvaBex.PandaInu
                         friendNodes[haveFriendIndex].SetEnableSelectButton(false);
                     }
 
-                    for (int frienfPlaceDataIndex = 0; frienfPlaceDataIndex < frienfPlaceDataTemp.Length; frienfPlaceDataIndex++)
+                    for (int placeDataIndex = 0; placeDataIndex < frienfPlaceDataTemp.Length; placeDataIndex++)
                     {
-                        if (frienfPlaceDataTemp[frienfPlaceDataIndex].FriendNumber == haveFriendIndex)
+                        if (frienfPlaceDataTemp[placeDataIndex].FriendNumber == haveFriendIndex)
                         {
                             friendNodes[haveFriendIndex].SetEnableNotSelectCover(false);
                             friendNodes[haveFriendIndex].SetEnableSelectButton(true);
@@ -681,8 +681,8 @@ namespace TelvaBex.PandaInu
                 {
                     // Only the selected slot can be tapped, so a drag cannot grab an overlapping
                     // companion in another slot.
-                    bool isFriendTapped = friendPointIndex == index;
-                    friendPoints[friendPointIndex].SetEnableTapPoint(isFriendTapped);
+                    bool isSelected = friendPointIndex == index;
+                    friendPoints[friendPointIndex].SetEnableTapPoint(isSelected);
                 }
 
                 supporter.SelectType.Value = RearrangingSystemSupporter.EditSelectType.Friend;
@@ -691,8 +691,7 @@ namespace TelvaBex.PandaInu
                 friendPoints[index].SetEnebleSelectFrame(true);
 
                 // Only valid while index stays within the First..Third range.
-                EditType selectType = (EditType)Enum.ToObject(typeof(EditType), index);
-                editType = selectType;
+                editType = (EditType)index;
                 supporter.SetTransformTargetObject(friendPoints[index].transform.position);
             }
         }
@@ -711,7 +710,7 @@ namespace TelvaBex.PandaInu
                 }
 
                 // Returns the lowest free slot, or None when every slot is in use.
-                return (EditType)Enum.ToObject(typeof(EditType), placeDataIndex);
+                return (EditType)placeDataIndex;
             }
             return EditType.None;
         }
@@ -731,7 +730,7 @@ namespace TelvaBex.PandaInu
                 }
                 // Finds the first slot holding this companion; duplicates past the first are never
                 // returned.
-                return (EditType)Enum.ToObject(typeof(EditType), placeDataIndex);
+                return (EditType)placeDataIndex;
             }
             return EditType.None;
         }

@@ -125,7 +125,7 @@ namespace TelvaBex.PandaInu
             // two touches are down. Callers compare two successive values.
             return this.UpdateAsObservable()
                 .Where(_ => CanChangeTransform())
-                .Select(diff =>
+                .Select(_ =>
                 {
                     TapPositions tapPosition = GetTapPositions();
 
@@ -145,15 +145,15 @@ namespace TelvaBex.PandaInu
             // on every frame with two touches.
             return this.UpdateAsObservable()
                 .Where(_ => CanChangeTransform())
-                 .Select(degree =>
+                 .Select(_ =>
                  {
                      TapPositions tapPosition = GetTapPositions();
 
-                     float firstPositionX = tapPosition.secondPosition.x - tapPosition.firstPosition.x;
+                     float deltaX = tapPosition.secondPosition.x - tapPosition.firstPosition.x;
                      
                      // Crossing ±180 jumps the value. For example, going from 179 to -179 gives a
                      // diff of -358, which CalcRotationEulerAngle discards.
-                     return Mathf.Atan2(tapPosition.secondPosition.y - tapPosition.firstPosition.y, firstPositionX) * Mathf.Rad2Deg;
+                     return Mathf.Atan2(tapPosition.secondPosition.y - tapPosition.firstPosition.y, deltaX) * Mathf.Rad2Deg;
                 });
         }
 
@@ -254,11 +254,11 @@ namespace TelvaBex.PandaInu
             {
                 // Candidates are multiples of autoSetAngle. A z value within rotationShakeWidth of
                 // one snaps exactly onto it.
-                var angles = i * SingletonMonoBehaviour<GameData>.Instance.Storage.autoSetAngle;
-                if (resultEuler.z < angles + SingletonMonoBehaviour<GameData>.Instance.Storage.rotationShakeWidth
-                    && resultEuler.z > angles - SingletonMonoBehaviour<GameData>.Instance.Storage.rotationShakeWidth)
+                var snapAngle = i * SingletonMonoBehaviour<GameData>.Instance.Storage.autoSetAngle;
+                if (resultEuler.z < snapAngle + SingletonMonoBehaviour<GameData>.Instance.Storage.rotationShakeWidth
+                    && resultEuler.z > snapAngle - SingletonMonoBehaviour<GameData>.Instance.Storage.rotationShakeWidth)
                 {
-                    resultEuler.z = angles;
+                    resultEuler.z = snapAngle;
                     break;
                 }
             }
@@ -275,16 +275,12 @@ namespace TelvaBex.PandaInu
         /// <returns>タップしたワールト座標</returns>
         public Vector3 TapWorldPosition()
         {
-            Vector3 dirction = Vector3.zero;
-
             Vector3 pos = Input.GetTouch(0).position;
             // ScreenToWorldPoint needs the depth from the camera. Using |camera z| projects the
             // touch onto the plane at that distance, which is z = 0 when the camera sits on the z
             // axis. This assumes at least one touch is down.
             pos.z = Mathf.Abs(Camera.main.transform.position.z);
-            dirction = Camera.main.ScreenToWorldPoint(pos);
-
-            return dirction;
+            return Camera.main.ScreenToWorldPoint(pos);
         }
 
         /// <summary>
@@ -330,13 +326,11 @@ namespace TelvaBex.PandaInu
         TapPositions GetTapPositions()
         {
             // This needs at least two touches. It is only reached through CanChangeTransform.
-            TapPositions distance = new TapPositions
+            return new TapPositions
             {
                 firstPosition = Input.GetTouch(0).position,
                 secondPosition = Input.GetTouch(1).position
             };
-
-            return distance;
         }
 
         /// <summary>

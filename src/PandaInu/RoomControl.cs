@@ -34,8 +34,7 @@ namespace TelvaBex.PandaInu
                 // たまにnullになんねん
                 if (sprite != null)
                 {
-                    Vector3 scale = Utility.CalcRoomOriginReSize(GameData.Instance.RoomTexture, GameData.Instance.Storage.roomOriginScale, index);
-                    roomSprite.transform.localScale = scale;
+                    roomSprite.transform.localScale = Utility.CalcRoomOriginReSize(GameData.Instance.RoomTexture, GameData.Instance.Storage.roomOriginScale, index);
                     roomSprite.sprite = sprite;
                 }
                 // リセット
@@ -69,8 +68,7 @@ namespace TelvaBex.PandaInu
 
         void Start()
         {
-            // The room is rebuilt one frame late, presumably so that GameData's placement and
-            // sprite are loaded first.
+            // The room is rebuilt one frame late, after every Start of this frame has run.
             UniRx.Observable.NextFrame().Subscribe(_ =>
            {
                RoomRemake();

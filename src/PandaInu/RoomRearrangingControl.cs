@@ -91,8 +91,8 @@ namespace TelvaBex.PandaInu
 				SingletonMonoBehaviour<GameData>.Instance.Storage.roomOriginScale,
 				roomPlaceDataTemp.RoomPlacementNumber);
 
-			var fripoint = Instantiate(roomPointPrefab, targetTransform);
-			roomPoint = fripoint.GetComponent<RoomPoint>();
+			var roomPointObject = Instantiate(roomPointPrefab, targetTransform);
+			roomPoint = roomPointObject.GetComponent<RoomPoint>();
 			roomPoint.SetEnableTapPoint(false);
 			roomPoint.SetTransform(
 				roomPlaceDataTemp.Position,
@@ -474,7 +474,7 @@ namespace TelvaBex.PandaInu
 		private void SetObservableRoomScaling()
 		{
 
-			var pos = supporter.GetObservableScaling();
+			var scaling = supporter.GetObservableScaling();
 			var stop = supporter.GetStopObservaleTransform();
 
 
@@ -489,22 +489,22 @@ namespace TelvaBex.PandaInu
 
 					// 入力開始から入力終了の間に前の座標を取得し保持
 					// 結果からデータのキャプチャを行う
-					Observable.Zip(pos, pos.Skip(1))
+					Observable.Zip(scaling, scaling.Skip(1))
 					.TakeUntil(stop)
 					.Subscribe(length =>
 					{
 						supporter.IsPlaceMove = false;
 
 						// 移動用タップを殺す
-						Vector3 rotationScale = supporter.CalcScalingValue(
+						Vector3 scale = supporter.CalcScalingValue(
 							length[0], length[1], roomPoint.transform.localScale,
 							RearrangingSystemSupporter.EditSelectType.BackGround);
 
 						// スケール反映
-						roomPoint.transform.localScale = rotationScale;
+						roomPoint.transform.localScale = scale;
 
 						// データ保持
-						roomPlaceDataTemp.Scale = rotationScale;
+						roomPlaceDataTemp.Scale = scale;
 					});
 				})
 				.AddTo(this);

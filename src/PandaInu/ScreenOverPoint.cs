@@ -23,16 +23,16 @@ namespace TelvaBex.PandaInu
 		public void Initialize()
 		{
 			// 上
-			var pos1 = leftUp.position;
+			var leftUpScreenPos = leftUp.position;
 			// ScreenToWorldPoint needs z as distance from the camera; using the absolute camera z
 			// puts the point on the z = 0 plane for a camera on the z axis.
-			pos1.z = Mathf.Abs(Camera.main.transform.position.z);
-			leftUpPosition = Camera.main.ScreenToWorldPoint(pos1);
+			leftUpScreenPos.z = Mathf.Abs(Camera.main.transform.position.z);
+			leftUpPosition = Camera.main.ScreenToWorldPoint(leftUpScreenPos);
 
 			// 下
-			var pos2 = rightDown.position;
-			pos2.z = Mathf.Abs(Camera.main.transform.position.z);
-			rightDownPosition = Camera.main.ScreenToWorldPoint(pos2);
+			var rightDownScreenPos = rightDown.position;
+			rightDownScreenPos.z = Mathf.Abs(Camera.main.transform.position.z);
+			rightDownPosition = Camera.main.ScreenToWorldPoint(rightDownScreenPos);
 		}
 	}
 }
