@@ -201,10 +201,10 @@ namespace TelvaBex.PandaInu
             var rate = 0f;
             // DOTween tweens a dummy elapsed time from 0 to fadeTime; rate = time / fadeTime,
             // clamped to 0..1, drives the lerp for every mesh.
-            var fadeSewuence = DOTween.Sequence().SetEase(Ease.Linear); 
-            fadeSequence = fadeSewuence;
-            fadeSewuence.Append(DOTween.To(() => elapsedTime, (time) => rate = Mathf.Clamp01(time / fadeTime), fadeTime, fadeTime));
-            fadeSewuence.OnUpdate(() =>
+            var sequence = DOTween.Sequence().SetEase(Ease.Linear); 
+            fadeSequence = sequence;
+            sequence.Append(DOTween.To(() => elapsedTime, (time) => rate = Mathf.Clamp01(time / fadeTime), fadeTime, fadeTime));
+            sequence.OnUpdate(() =>
             {
                 for (var i = 0; i < spriteMeshInstances.Length; i++)
                 {
@@ -216,7 +216,7 @@ namespace TelvaBex.PandaInu
             });
             // The final alpha is forced on complete because the last update may stop short of rate
             // 1.
-            fadeSewuence.OnComplete(() =>
+            sequence.OnComplete(() =>
             {
                 for (var i = 0; i < spriteMeshInstances.Length; i++)
                 {
@@ -229,7 +229,7 @@ namespace TelvaBex.PandaInu
                 // The flag clears only after the callback, so callers see the fade as running
                 // until the object is deactivated.
                 isFadeAnimation = false;
-                fadeSewuence.Complete();
+                sequence.Complete();
             });
         }
 
@@ -241,12 +241,12 @@ namespace TelvaBex.PandaInu
             // throw.
             animationTag = gameObject.name.Substring(7);
 
-            foreach (var t in transform)
+            foreach (Transform child in transform)
             {
-                if (((Transform)t).name.StartsWith("Chara02"))
+                if (child.name.StartsWith("Chara02"))
 				{
-                    hideObject = ((Transform)t).gameObject;
-                    stopAnimatior = ((Transform)t).GetComponent<Animator>();
+                    hideObject = child.gameObject;
+                    stopAnimatior = child.GetComponent<Animator>();
                     break;
                 }
 			}

@@ -44,7 +44,7 @@ namespace TelvaBex.PandaInu
 		}
 
 		/// <summary>
-		/// Defaults to 0, which presumably makes the entry never chosen in weighted selection.
+		/// Defaults to 0, which means the entry is never chosen in weighted selection.
 		/// </summary>
 		[SerializeField]
 		private int switchingRation;

@@ -3,8 +3,8 @@ namespace TelvaBex.PandaInu
 	using UnityEngine;
 
     /// <summary>
-    /// Per-group setup passed into the idle animations; the min and max presumably bound a random
-    /// delay between animation changes.
+    /// Per-group setup passed into the idle animations; the min and max bound the random delay,
+    /// in seconds, between animation changes.
     /// </summary>
     [System.Serializable]
     public class AnimationInitializeData

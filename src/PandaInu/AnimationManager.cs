@@ -312,21 +312,21 @@ namespace TelvaBex.PandaInu
 			switch (parentType)
 			{
                 case ParentType.Chara:
-                    var charaPlacementArray = SingletonMonoBehaviour<GameData>.Instance.CharaPlacementDataArray;
-                    charaParent.position = charaPlacementArray.Position;
-                    charaParent.rotation = Quaternion.Euler(charaPlacementArray.EulerAngle);
-                    charaParent.localScale = charaPlacementArray.Scale;
-                    charaSortingGroup.sortingOrder = charaPlacementArray.SortingLayerNumber;
+                    var charaPlacement = SingletonMonoBehaviour<GameData>.Instance.CharaPlacementDataArray;
+                    charaParent.position = charaPlacement.Position;
+                    charaParent.rotation = Quaternion.Euler(charaPlacement.EulerAngle);
+                    charaParent.localScale = charaPlacement.Scale;
+                    charaSortingGroup.sortingOrder = charaPlacement.SortingLayerNumber;
                     return charaParent;
 
                 case ParentType.Friend:
                     var friendParent = friendParents[parentNum];
-                    var friendPlacementArray = SingletonMonoBehaviour<GameData>.Instance.FriendPlacementDataArray[parentNum];
+                    var friendPlacement = SingletonMonoBehaviour<GameData>.Instance.FriendPlacementDataArray[parentNum];
 
-                    friendParent.position = friendPlacementArray.Position;
-                    friendParent.rotation = Quaternion.Euler(friendPlacementArray.EulerAngle);
-                    friendParent.localScale = friendPlacementArray.Scale;
-                    friendSortingGroups[parentNum].sortingOrder = friendPlacementArray.SortingLayerNumber;
+                    friendParent.position = friendPlacement.Position;
+                    friendParent.rotation = Quaternion.Euler(friendPlacement.EulerAngle);
+                    friendParent.localScale = friendPlacement.Scale;
+                    friendSortingGroups[parentNum].sortingOrder = friendPlacement.SortingLayerNumber;
 
                     return friendParents[parentNum];
                 default:
@@ -457,8 +457,8 @@ namespace TelvaBex.PandaInu
 					else
 					{
 						charaIdleAnimation.Show(PandaIndex);
-                        // Delay 0.5 with number -1, presumably letting the friend pick its next
-                        // idle animation.
+                        // After 0.5 s the second character switches to an idle pose drawn by
+                        // lottery (number -1).
                         charaIdleAnimation.SetNextAnimationTime(UmekitiIndex,0.5f,-1);
 					}
 

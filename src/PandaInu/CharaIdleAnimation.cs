@@ -69,9 +69,9 @@ namespace TelvaBex.PandaInu
         {
             // Uses whichever pose the main character is showing now, so the point moves with the
             // pose.
-            IdleAnimationData ida = idleAnimationData[AnimationManager.PandaIndex];
-            int parameter = ida.AnimationNumber;
-            return ida.animationControls[parameter].WorldBallStartPoint;
+            IdleAnimationData idle = idleAnimationData[AnimationManager.PandaIndex];
+            int animationNumber = idle.AnimationNumber;
+            return idle.animationControls[animationNumber].WorldBallStartPoint;
         }
 
         /// <summary>
@@ -79,9 +79,9 @@ namespace TelvaBex.PandaInu
         /// </summary>
         public string GetAnimationTag(int charaIndex)
         {
-            IdleAnimationData ida = idleAnimationData[charaIndex];
-            int parameter = ida.AnimationNumber;
-            return ida.animationControls[parameter].AnimationTag;
+            IdleAnimationData idle = idleAnimationData[charaIndex];
+            int animationNumber = idle.AnimationNumber;
+            return idle.animationControls[animationNumber].AnimationTag;
         }
 
         /// <summary>
@@ -89,11 +89,11 @@ namespace TelvaBex.PandaInu
         /// nextAnimationTimeにマイナスの値が入力されていた場合は
         /// ランダムなアニメーション再生時間を引く
         /// </summary>
-        public override void SetNextAnimationTime(int animationNumber, float nextAnimationTime = -1f, int nextAnimationNumber = -1)
+        public override void SetNextAnimationTime(int charaIndex, float nextAnimationTime = -1f, int nextAnimationNumber = -1)
         {
             // Clearing first cancels any pending timer, so each character has at most one switch
             // waiting.
-            IdleAnimationData idle = idleAnimationData[animationNumber];
+            IdleAnimationData idle = idleAnimationData[charaIndex];
             
             //リストのクリア
             idle.ChangeAnimationDisposable.Clear();
@@ -103,10 +103,10 @@ namespace TelvaBex.PandaInu
                 .Where(_ => !animationManager.IsSpecialAnimations)
                 .Subscribe(_ =>
                 {
-                    SetNextAnimation(idle, animationNumber, nextAnimationNumber);
+                    SetNextAnimation(idle, charaIndex, nextAnimationNumber);
                     // Rescheduled with default arguments, so a forced time or pose number applies
                     // to one switch only.
-                    SetNextAnimationTime(animationNumber);
+                    SetNextAnimationTime(charaIndex);
                 })
                 .AddTo(idle.ChangeAnimationDisposable);
         }
@@ -160,7 +160,7 @@ namespace TelvaBex.PandaInu
 
             // The last pose slot of the second character is never shown as an idle pose. Drawing
             // it hands control to the special sequence.
-            if (drawingNumber >= idle.animationControls.Length - 1 & useUmekiti)
+            if (drawingNumber >= idle.animationControls.Length - 1 && useUmekiti)
             {
                 animationManager.StartSpecialAnimation();
                 return;
@@ -181,7 +181,7 @@ namespace TelvaBex.PandaInu
 
             // Keeps the second character invisible while it is turned off, even though its pose
             // keeps changing.
-            if (!SingletonMonoBehaviour<GameData>.Instance.CharaPlacementDataArray.IsChara02Enabled & useUmekiti)
+            if (!SingletonMonoBehaviour<GameData>.Instance.CharaPlacementDataArray.IsChara02Enabled && useUmekiti)
             {
                 idle.animationControls[drawingNumber].HideWithActive();
             }

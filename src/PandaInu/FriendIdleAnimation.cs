@@ -16,24 +16,23 @@ namespace TelvaBex.PandaInu
                 idleAnimationData[i] = new IdleAnimationData();
                 idleAnimationData[i].animationControls = new AnimationControl[charaData[i].charaIdlePrefabData.Length];
 
-                FriendPlacementData[] fpd = SingletonMonoBehaviour<GameData>.Instance.FriendPlacementDataArray;
-                for (int j = 0; j < fpd.Length; j++)
+                FriendPlacementData[] placements = SingletonMonoBehaviour<GameData>.Instance.FriendPlacementDataArray;
+                for (int j = 0; j < placements.Length; j++)
                 {
-                    if (fpd[j].IsUse)
+                    if (placements[j].IsUse)
                     {
-                        int listNumber = fpd[j].FriendNumber;
+                        int friendNumber = placements[j].FriendNumber;
 
-                        if (listNumber == i)
+                        if (friendNumber == i)
                         {
-                            GameObject prefab = charaData[listNumber].LoadPrefab(0);
+                            GameObject prefab = charaData[friendNumber].LoadPrefab(0);
 
                             // The slot index j picks where the friend stands.
-                            AnimationControl animationControl =
+                            idleAnimationData[friendNumber].animationControls[0] =
                                 animationManager.CreateCharacter(prefab, AnimationManager.ParentType.Friend, j);
-                            idleAnimationData[listNumber].animationControls[0] = animationControl;
 
-                            idleAnimationData[listNumber].animationControls[0].Show(AnimationManager.CharaAnimationSpeed);
-                            SetNextAnimationTime(listNumber);
+                            idleAnimationData[friendNumber].animationControls[0].Show(AnimationManager.CharaAnimationSpeed);
+                            SetNextAnimationTime(friendNumber);
                             // Only the first used slot holding this friend is used.
                             break;
                         }
@@ -58,12 +57,12 @@ namespace TelvaBex.PandaInu
                 return;
             }
 
-            FriendPlacementData[] fpd = SingletonMonoBehaviour<GameData>.Instance.FriendPlacementDataArray;
-            for (int i = 0; i < fpd.Length; i++)
+            FriendPlacementData[] placements = SingletonMonoBehaviour<GameData>.Instance.FriendPlacementDataArray;
+            for (int i = 0; i < placements.Length; i++)
             {
                 // Any slot entry naming this friend counts, whether or not it is marked in use.
                 // This stops one friend being placed twice.
-                if (createCharacterIndex == fpd[i].FriendNumber)
+                if (createCharacterIndex == placements[i].FriendNumber)
                 {
                     return;
                 }
@@ -71,23 +70,22 @@ namespace TelvaBex.PandaInu
             
             // Takes the first free slot. With every slot full, nothing is created and the
             // placement data is left unchanged.
-            for (int i = 0; i < fpd.Length; i++)
+            for (int i = 0; i < placements.Length; i++)
             {
                 //置き場が空いていれば生成
-                if (fpd[i].IsUse == false)
+                if (placements[i].IsUse == false)
                 {
                     GameObject prefab = charaData[createCharacterIndex].LoadPrefab(0);
 
-                    AnimationControl animationControl =
+                    idleAnimationData[createCharacterIndex].animationControls[0] =
                         animationManager.CreateCharacter(prefab, AnimationManager.ParentType.Friend, i);
-                    idleAnimationData[createCharacterIndex].animationControls[0] = animationControl;
 
                     idleAnimationData[createCharacterIndex].animationControls[0].Show(AnimationManager.CharaAnimationSpeed);
                     SetNextAnimationTime(createCharacterIndex);
 
                     // The slot is marked only after the character exists and its timer runs.
-                    fpd[i].FriendNumber = createCharacterIndex;
-                    fpd[i].IsUse = true;
+                    placements[i].FriendNumber = createCharacterIndex;
+                    placements[i].IsUse = true;
                     
                     return;
                 }
@@ -105,13 +103,13 @@ namespace TelvaBex.PandaInu
             {
                 for (int j = 0; j < idleAnimationData[i].animationControls.Length; j++)
                 {
-                    AnimationControl parameter = idleAnimationData[i].animationControls[j];
-                    if (parameter == null)
+                    AnimationControl animationControl = idleAnimationData[i].animationControls[j];
+                    if (animationControl == null)
                     {
                         continue;
                     }
                     
-                    parameter.Destroy();
+                    animationControl.Destroy();
                     idleAnimationData[i].animationControls[j] = null;
                     // Resets to pose 0 because only pose 0 is rebuilt below, so the current index
                     // never points at a destroyed entry.
@@ -126,23 +124,22 @@ namespace TelvaBex.PandaInu
             }
             
             //外見を配置
-            FriendPlacementData[] fpd = SingletonMonoBehaviour<GameData>.Instance.FriendPlacementDataArray;
-            for (int i = 0; i < fpd.Length; i++)
+            FriendPlacementData[] placements = SingletonMonoBehaviour<GameData>.Instance.FriendPlacementDataArray;
+            for (int i = 0; i < placements.Length; i++)
             {
                 // Rebuilds in slot order, with each friend parented to its own slot.
-                if (fpd[i].IsUse)
+                if (placements[i].IsUse)
                 {
-                    int listNumber = fpd[i].FriendNumber;
+                    int friendNumber = placements[i].FriendNumber;
                     
                     //外見生成
-                    GameObject prefab = charaData[listNumber].LoadPrefab(0);
+                    GameObject prefab = charaData[friendNumber].LoadPrefab(0);
 
-                    AnimationControl animationControl =
+                    idleAnimationData[friendNumber].animationControls[0] =
                         animationManager.CreateCharacter(prefab, AnimationManager.ParentType.Friend, i);
-                    idleAnimationData[listNumber].animationControls[0] = animationControl;
 
-                    idleAnimationData[listNumber].animationControls[0].Show(AnimationManager.CharaAnimationSpeed);
-                    SetNextAnimationTime(listNumber);
+                    idleAnimationData[friendNumber].animationControls[0].Show(AnimationManager.CharaAnimationSpeed);
+                    SetNextAnimationTime(friendNumber);
                 }
             }
         }
@@ -152,9 +149,9 @@ namespace TelvaBex.PandaInu
         /// nextAnimationTimeにマイナスの値が入力されていた場合は
         /// ランダムなアニメーション再生時間を引く
         /// </summary>
-        public override void SetNextAnimationTime(int animationNumber, float nextAnimationTime = -1f, int nextAnimationNumber = -1)
+        public override void SetNextAnimationTime(int charaIndex, float nextAnimationTime = -1f, int nextAnimationNumber = -1)
         {
-            IdleAnimationData idle = idleAnimationData[animationNumber];
+            IdleAnimationData idle = idleAnimationData[charaIndex];
 
             //リストのクリア
             idle.ChangeAnimationDisposable.Clear();
@@ -163,8 +160,8 @@ namespace TelvaBex.PandaInu
                 .Timer(GetRandomTime(nextAnimationTime))
                 .Subscribe(_ =>
                 {
-                    SetNextAnimation(idle, animationNumber, nextAnimationNumber);
-                    SetNextAnimationTime(animationNumber);
+                    SetNextAnimation(idle, charaIndex, nextAnimationNumber);
+                    SetNextAnimationTime(charaIndex);
                 })
                 .AddTo(idle.ChangeAnimationDisposable);
         }
@@ -201,12 +198,12 @@ namespace TelvaBex.PandaInu
             {
                 GameObject prefab = charaData[targetNumber].LoadPrefab(drawingNumber);
 
-                FriendPlacementData[] fpd = SingletonMonoBehaviour<GameData>.Instance.FriendPlacementDataArray;
-                for (int i = 0; i < fpd.Length; i++)
+                FriendPlacementData[] placements = SingletonMonoBehaviour<GameData>.Instance.FriendPlacementDataArray;
+                for (int i = 0; i < placements.Length; i++)
                 {
-                    int _listNumber = fpd[i].FriendNumber;
+                    int friendNumber = placements[i].FriendNumber;
                     
-                    if (targetNumber == _listNumber)
+                    if (targetNumber == friendNumber)
                     {
                         idle.animationControls[drawingNumber] = animationManager.CreateCharacter(prefab, AnimationManager.ParentType.Friend, i);
                         idle.animationControls[drawingNumber].ChangeSpriteMesh(SingletonMonoBehaviour<GameData>.Instance.CurrentClothesArrayIndex.Value);

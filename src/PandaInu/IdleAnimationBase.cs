@@ -73,8 +73,8 @@ namespace TelvaBex.PandaInu
 
         public void Show(int index)
         {
-            int parameter = idleAnimationData[index].AnimationNumber;
-            idleAnimationData[index].animationControls[parameter].Show(AnimationManager.CharaAnimationSpeed);
+            int animationNumber = idleAnimationData[index].AnimationNumber;
+            idleAnimationData[index].animationControls[animationNumber].Show(AnimationManager.CharaAnimationSpeed);
             
             // Showing restarts the timer that Hide or a dropped tick stopped.
             SetNextAnimationTime(index);
@@ -86,22 +86,22 @@ namespace TelvaBex.PandaInu
             // character.
             idleAnimationData[index].ChangeAnimationDisposable.Clear();
             
-            int parameter = idleAnimationData[index].AnimationNumber;
-            idleAnimationData[index].animationControls[parameter].Hide(AnimationManager.CharaAnimationSpeed);
+            int animationNumber = idleAnimationData[index].AnimationNumber;
+            idleAnimationData[index].animationControls[animationNumber].Hide(AnimationManager.CharaAnimationSpeed);
         }
 
         public void HideWithActive(int index)
         {
-            int parameter = idleAnimationData[index].AnimationNumber;
+            int animationNumber = idleAnimationData[index].AnimationNumber;
             
-            idleAnimationData[index].animationControls[parameter].HideWithActive();
+            idleAnimationData[index].animationControls[animationNumber].HideWithActive();
             // Unlike Hide, this keeps the character switching poses while it is invisible.
             SetNextAnimationTime(index);
         }
 
         #endregion
 
-        public virtual void SetNextAnimationTime(int animationNumber, float nextAnimationTime = -1f, int nextAnimationNumber = -1)
+        public virtual void SetNextAnimationTime(int charaIndex, float nextAnimationTime = -1f, int nextAnimationNumber = -1)
         {
         }
 
