@@ -16,9 +16,6 @@ namespace TelvaBex.PandaInu
         private static readonly string SecretDisplayNameKey = "secret_displayName";
         private static readonly string SecretPriceKey = "secret_price";
         private static readonly string SecretExplanationKey = "secret_explanation_clothes";
-        /// <summary>
-        /// Unused by this class as shown.
-        /// </summary>
         private static readonly int ClothesStatusNormalRate = 90;
         private static readonly string ClothesNameKey = "clothes_data_name_{0}";
         private static readonly string ClothesMsgKey = "clothes_data_status_msg_{0}";
@@ -363,7 +360,7 @@ namespace TelvaBex.PandaInu
             // Adding 1 before the int cast rounds fractional seconds up, so 0.3 shows as 1 and the
             // timer reads 0 only once nothing is left.
             int waitSec = (int)(SingletonMonoBehaviour<GameData>.Instance.GetDeliveryWaitTime(index) + 1.0);
-            clothesNodes[index].DeliveryTimeText.text = string.Format(string.Format("{0}", waitSec));
+            clothesNodes[index].DeliveryTimeText.text = string.Format("{0}", waitSec);
         }
 
         private void SetObservableData(int index)

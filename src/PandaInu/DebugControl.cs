@@ -59,8 +59,8 @@ namespace TelvaBex.PandaInu {
                 return;
             }
             
-            // Wiring waits one frame, presumably so that the referenced buttons and singletons
-            // have run their own Start first.
+            // Wiring waits one frame, after the referenced buttons and singletons have run their
+            // own Start.
             Observable
                 .NextFrame()
                 .Subscribe(_=>{
@@ -190,27 +190,27 @@ namespace TelvaBex.PandaInu {
             AddText(playTimeText, $"elapsedTime = {timerData.hour:d2}:{timerData.minutes:d2}:{timerData.second:d2}");
 
             for (var i = 0; i < debugData.OpenTimeClothes.Length; ++i) {
-                var e = debugData.OpenTimeClothes[i] - debugData.ElapsedTime;
+                var elapsed = debugData.OpenTimeClothes[i] - debugData.ElapsedTime;
                 // The first entry has no predecessor, so its diff is shown as zero; later entries
                 // show the gap since the previous unlock time.
-                var reminTime = i == 0 ? 0 : debugData.OpenTimeClothes[i] - debugData.OpenTimeClothes[i - 1];
+                var diff = i == 0 ? 0 : debugData.OpenTimeClothes[i] - debugData.OpenTimeClothes[i - 1];
                 // An unlock time before the start, or earlier than the previous one, is clamped to
                 // zero so GetTimerTime never gets negative input.
-                e = e < 0 ? 0 : e;
-                reminTime = reminTime < 0 ? 0 : reminTime;
-                var timerData1 = GetTimerTime(e);
-                var timerData2 = GetTimerTime(reminTime);
-                AddText(playTimeText, $"clothes{i + 1:d2} :: elapsedTime = {timerData1.hour:d2}:{timerData1.minutes:d2}:{timerData1.second:d2} :: diff = {timerData2.hour:d2}:{timerData2.minutes:d2}:{timerData2.second:d2}");
+                elapsed = elapsed < 0 ? 0 : elapsed;
+                diff = diff < 0 ? 0 : diff;
+                var elapsedData = GetTimerTime(elapsed);
+                var diffData = GetTimerTime(diff);
+                AddText(playTimeText, $"clothes{i + 1:d2} :: elapsedTime = {elapsedData.hour:d2}:{elapsedData.minutes:d2}:{elapsedData.second:d2} :: diff = {diffData.hour:d2}:{diffData.minutes:d2}:{diffData.second:d2}");
             }
 
             for (var i = 0; i < debugData.OpenTimeFriend.Length; ++i) {
-                var f = debugData.OpenTimeFriend[i] - debugData.ElapsedTime;
-                var reminTime = i == 0 ? 0 : debugData.OpenTimeFriend[i] - debugData.OpenTimeFriend[i - 1];
-                f = f < 0 ? 0 : f;
-                reminTime = reminTime < 0 ? 0 : reminTime;
-                var timerData1 = GetTimerTime(f);
-                var timerData2 = GetTimerTime(reminTime);
-                AddText(playTimeText, $"friend{i + 1:d2} :: elapsedTime = {timerData1.hour:d2}:{timerData1.minutes:d2}:{timerData1.second:d2} :: diff = {timerData2.hour:d2}:{timerData2.minutes:d2}:{timerData2.second:d2}");
+                var elapsed = debugData.OpenTimeFriend[i] - debugData.ElapsedTime;
+                var diff = i == 0 ? 0 : debugData.OpenTimeFriend[i] - debugData.OpenTimeFriend[i - 1];
+                elapsed = elapsed < 0 ? 0 : elapsed;
+                diff = diff < 0 ? 0 : diff;
+                var elapsedData = GetTimerTime(elapsed);
+                var diffData = GetTimerTime(diff);
+                AddText(playTimeText, $"friend{i + 1:d2} :: elapsedTime = {elapsedData.hour:d2}:{elapsedData.minutes:d2}:{elapsedData.second:d2} :: diff = {diffData.hour:d2}:{diffData.minutes:d2}:{diffData.second:d2}");
             }
 
             debugPlayTimeText.text = playTimeText.ToString();
@@ -388,15 +388,15 @@ namespace TelvaBex.PandaInu {
                 .AddTo(this);
             }
             
-            // Only the animation set at index 1 is listed, and the buttons are built once, so
-            // later changes to that array are not reflected.
-            var animationData = SingletonMonoBehaviour<GameData>.Instance.CharaAnimationDataArray[1].AnimationData;
+            // Only the second character's animation set is listed, and the buttons are built once,
+            // so later changes to that array are not reflected.
+            var animationData = SingletonMonoBehaviour<GameData>.Instance.CharaAnimationDataArray[AnimationManager.UmekitiIndex].AnimationData;
             
             for (var i = 0; i < animationData.Length; ++i) {
                 var index = i;
                 // Drops the first 7 characters of the prefab name; names shorter than that throw
-                // here, and the ?? fallback never applies because Substring does not return null.
-                var buttonName = animationData[i].PrefabName.Substring(7) ?? "";
+                // here.
+                var buttonName = animationData[i].PrefabName.Substring(7);
                 var debugNode = Instantiate(debugButton, animationDebugContent).GetComponent<DebugNode>();
                 debugNode.DebugText.text = buttonName;
                 debugNode.DebugButton.onClick.AddListener(() => {
@@ -406,7 +406,7 @@ namespace TelvaBex.PandaInu {
                 this
                 .UpdateAsObservable()
                 .Subscribe(_ =>{
-                    var charaAnimationData = SingletonMonoBehaviour<GameData>.Instance.CharaAnimationDataArray[1];
+                    var charaAnimationData = SingletonMonoBehaviour<GameData>.Instance.CharaAnimationDataArray[AnimationManager.UmekitiIndex];
                     var array = charaAnimationData.AnimationData;
                     if (array == null) {
                         return;

@@ -7,7 +7,7 @@ namespace TelvaBex.PandaInu
     public class DebugData
     {
         /// <summary>
-        /// Elapsed time in seconds.
+        /// Time of the first start, in seconds (Utility.GetTime).
         /// </summary>
         [SerializeField] private double elapsedTime;
 
@@ -51,9 +51,9 @@ namespace TelvaBex.PandaInu
         }
 
 
-        /// <summary> アンロックと服, Details : 服のロックを解除した時にしか使わない </summary>
+        /// <summary> 服のロックを解除した時刻 </summary>
         [SerializeField] private double[] openTimeClothes = new double[10];
-        /// <summary> anddetail:友達 </summary>
+        /// <summary> 友達のロックを解除した時刻 </summary>
         [SerializeField] private double[] openTimeFriend = new double[10];
     }
 }

@@ -217,11 +217,11 @@ namespace TelvaBex.PandaInu
 
             dialogueBase.gameObject.SetActive(true);
             Vector3 movePos = dialogueBase.DialogueRectTransform.anchoredPosition;
-            Vector3 endPos = movePos;
+            Vector3 startPos = movePos;
             // Start the menu shifted 100 units below its resting position; the tween slides it
             // back up to the original anchoredPosition while fading from 0 to 1.
-            endPos.y -= MenuDialogueMoveLength;
-            dialogueBase.DialogueRectTransform.anchoredPosition = endPos;
+            startPos.y -= MenuDialogueMoveLength;
+            dialogueBase.DialogueRectTransform.anchoredPosition = startPos;
             dialogueBase.DialogueCanvasGroup.alpha = 0f;
             Sequence seq = DOTween.Sequence();
             seq
@@ -318,7 +318,7 @@ namespace TelvaBex.PandaInu
 
                 Destroy(dialogueBase.gameObject);
                 isAnimation.Value = false;
-            }); ;
+            });
         }
 
         private Transform GetUseDialogue(DialogueType type)

@@ -77,9 +77,9 @@ namespace TelvaBex.PandaInu
             rightButton.AddListener(OnClickRightButton);
             closeButton.AddListener(OnClickCloseButton);
 
-            float targetX = howtoNodePrefab.GetComponent<RectTransform>().sizeDelta.x;
+            float nodeWidth = howtoNodePrefab.GetComponent<RectTransform>().sizeDelta.x;
             // One page step is the node width plus spacing. For example, 600 + 40 gives 640.
-            moveNodeOne = targetX + layoutGroup.spacing;
+            moveNodeOne = nodeWidth + layoutGroup.spacing;
 
             // For example, 640 / 8 = 80 units must be swiped to turn a page.
             thresholdValue = moveNodeOne / 8.0f;
@@ -89,16 +89,16 @@ namespace TelvaBex.PandaInu
             int nodeMax = howtoSpriteData.howtoSprites.Length;
             for (int i = 0; i < nodeMax; i++)
             {
-                var tar = Instantiate(howtoNodePrefab, targetParent);
-                var second = tar.GetComponent<HowtoItemNode>();
+                var node = Instantiate(howtoNodePrefab, targetParent);
+                var itemNode = node.GetComponent<HowtoItemNode>();
 
                 string key1 = string.Format("howto_msg_{0}_1", i + 1);
                 string key2 = string.Format("howto_msg_{0}_2", i + 1);
-                second.HowtoTexts[0].text = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(key1);
-                second.HowtoTexts[1].text = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(key2);
+                itemNode.HowtoTexts[0].text = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(key1);
+                itemNode.HowtoTexts[1].text = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(key2);
 
-                second.HowtoImages[0].sprite = howtoSpriteData.howtoSprites[i].upper;
-                second.HowtoImages[1].sprite = howtoSpriteData.howtoSprites[i].lower;
+                itemNode.HowtoImages[0].sprite = howtoSpriteData.howtoSprites[i].upper;
+                itemNode.HowtoImages[1].sprite = howtoSpriteData.howtoSprites[i].lower;
 
             }
 

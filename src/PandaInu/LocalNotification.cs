@@ -30,8 +30,8 @@ namespace TelvaBex.PandaInu
                 // Random.Range with int arguments excludes the upper bound, so the suffix runs
                 // from 1 to 5.
                 string firstMessage = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(string.Format("notification_cleaning_{0}", Random.Range(1, 6)));
-                string second = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(string.Format("notification_not_started_{0}", Random.Range(1, 6)));
-                string third = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(string.Format("notification_not_started_{0}", Random.Range(1, 6)));
+                string secondMessage = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(string.Format("notification_not_started_{0}", Random.Range(1, 6)));
+                string thirdMessage = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(string.Format("notification_not_started_{0}", Random.Range(1, 6)));
                 var clothesDatas = SingletonMonoBehaviour<GameData>.Instance.ClothesDataArray;
                 // Only the first item whose time exceeds three minutes gets a notification; the
                 // loop then stops.
@@ -66,8 +66,8 @@ namespace TelvaBex.PandaInu
                 }
                 // The fixed reminders go out at 3 hours, 1 day and 3 days.
                 UniLocalNotification.Register(HourSeconds * 3, firstMessage, title);
-                UniLocalNotification.Register(DaySeconds, second, title);
-                UniLocalNotification.Register(DaySeconds * 3, third, title);
+                UniLocalNotification.Register(DaySeconds, secondMessage, title);
+                UniLocalNotification.Register(DaySeconds * 3, thirdMessage, title);
             }
             else
             {

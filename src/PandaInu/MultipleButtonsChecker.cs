@@ -73,8 +73,8 @@ namespace TelvaBex.PandaInu
                 // メニューインスタンスの取得
                 if (clothesMenuControl == null)
                 {
-                    DialogueBase dra = SingletonMonoBehaviour<DialogueManager>.Instance.GetMenuDialogue(DialogueManager.MenuType.ClothesMenu);
-                    clothesMenuControl = dra.GetComponent<ClothesMenuControl>();
+                    DialogueBase menuDialogue = SingletonMonoBehaviour<DialogueManager>.Instance.GetMenuDialogue(DialogueManager.MenuType.ClothesMenu);
+                    clothesMenuControl = menuDialogue.GetComponent<ClothesMenuControl>();
                 }
                 if (exists)
                 {
@@ -93,8 +93,8 @@ namespace TelvaBex.PandaInu
                 // メニューインスタンスの取得
                 if (friendMenuControl == null)
                 {
-                    DialogueBase dra = SingletonMonoBehaviour<DialogueManager>.Instance.GetMenuDialogue(DialogueManager.MenuType.FriendMenu);
-                    friendMenuControl = dra.GetComponent<FriendMenuControl>();
+                    DialogueBase menuDialogue = SingletonMonoBehaviour<DialogueManager>.Instance.GetMenuDialogue(DialogueManager.MenuType.FriendMenu);
+                    friendMenuControl = menuDialogue.GetComponent<FriendMenuControl>();
                 }
                 if (exists)
                 {
@@ -116,11 +116,11 @@ namespace TelvaBex.PandaInu
             {
                 // Initialize runs only when this call created the menu; the diary status is
                 // refreshed on every open.
-                bool isNouCreate = SingletonMonoBehaviour<DialogueManager>.Instance.GetMenuDialogue(DialogueManager.MenuType.GameMenu) == null;
+                bool isNewlyCreated = SingletonMonoBehaviour<DialogueManager>.Instance.GetMenuDialogue(DialogueManager.MenuType.GameMenu) == null;
                 SingletonMonoBehaviour<DialogueManager>.Instance.CreateMenuDialogue(menuButtonData.memoDialogue, DialogueManager.DialogueType.MiddleUI);
 
                 var gameMenuControl = SingletonMonoBehaviour<DialogueManager>.Instance.GetMenuDialogue(DialogueManager.MenuType.GameMenu).GetComponent<GameMenuControl>();
-                if (isNouCreate)
+                if (isNewlyCreated)
                 {
                     gameMenuControl.Initialize(roomControl, animationManager);
                 }

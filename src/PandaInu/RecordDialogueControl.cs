@@ -110,7 +110,7 @@ namespace TelvaBex.PandaInu
             dateText.text = dateTime.ToString("d", CultureInfo.CreateSpecificCulture(code));
 
             // ログインした日数
-            textValue2.text = Utility.ToCommaValueStr((BigInteger)loginCount);
+            textValue2.text = Utility.ToCommaValueStr(loginCount);
 
             // タップした回数
             textValue5.text = Utility.ToCommaValueStr(recordData.TapCount);
@@ -168,8 +168,8 @@ namespace TelvaBex.PandaInu
         /// </summary>
         private void SNSShareSucsess(SWorker.SocialWorkerResult result, string snsName)
         {
-            // Only a zero result is treated as success and reported to analytics.
-            if (result != 0) return;
+            // Only a successful share is reported to analytics.
+            if (result != SWorker.SocialWorkerResult.Success) return;
             AnalyticsTracker.SendClickSNSButton(snsName, false);
         }
 

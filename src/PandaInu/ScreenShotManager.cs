@@ -75,15 +75,15 @@ namespace TelvaBex.PandaInu
 
 			// The name has one-second resolution, so two captures in the same second share one
 			// file name.
-			string str = System.DateTime.Now.ToString("yyyyMMdd-HHmmss");
-			string path = string.Format("ss-{0}.png", str);
+			string timeStamp = System.DateTime.Now.ToString("yyyyMMdd-HHmmss");
+			string fileName = string.Format("ss-{0}.png", timeStamp);
 
 			// A relative path is written under persistentDataPath on mobile platforms, which is
 			// why filePath below is built from that root.
-			ScreenCapture.CaptureScreenshot(path);
+			ScreenCapture.CaptureScreenshot(fileName);
 
 			//保存場所
-			var filePath = Path.Combine(captureRootPath, path);
+			var filePath = Path.Combine(captureRootPath, fileName);
 
 			//ScreenCapture.CaptureScreenshot()が非同期処理なので終了するまで待つ
 			Debug.Log("FilePath: " + filePath);

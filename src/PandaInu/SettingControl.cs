@@ -153,8 +153,7 @@ namespace TelvaBex.PandaInu
         {
             // Index 0 is shown with notifications enabled, index 1 with them disabled; both
             // entries must exist.
-            Sprite sprite = enable ? charaIconSprites[0] : charaIconSprites[1];
-            charaIcon.sprite = sprite;
+            charaIcon.sprite = enable ? charaIconSprites[0] : charaIconSprites[1];
         }
     }
 }

@@ -143,10 +143,10 @@ namespace TelvaBex.PandaInu
 
                 node.Icon.sprite = itemData.iconSprite;
 
-                var title = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(itemData.title);
-                node.TitleText.text = title;
-                title = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(itemData.description);
-                node.DescriptionText.text = title;
+                var localizedText = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(itemData.title);
+                node.TitleText.text = localizedText;
+                localizedText = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(itemData.description);
+                node.DescriptionText.text = localizedText;
 
                 // 購入単価
                 var product = CodelessIAPStoreListener.Instance.GetProduct(itemData.productId);
@@ -159,8 +159,8 @@ namespace TelvaBex.PandaInu
                 // 注意文言
                 if (itemData.note != "")
                 {
-                    title = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(itemData.note);
-                    node.NoteText.text = title;
+                    localizedText = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText(itemData.note);
+                    node.NoteText.text = localizedText;
                 }
 
                 // Copy of the loop variable so each listener keeps its own index.
@@ -227,7 +227,7 @@ namespace TelvaBex.PandaInu
             // Seを再生する
             SingletonMonoBehaviour<SEPlayer>.Instance.PlayOneShot(0, "tap");
 
-            Debug.Log($"OnClickedRestoreButton");
+            Debug.Log("OnClickedRestoreButton");
         }
 
         private void OnClickedTokusyouButton()

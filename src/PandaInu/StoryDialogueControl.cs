@@ -86,10 +86,10 @@ namespace TelvaBex.PandaInu
                     continue;
                 }
 
-                var prefab = Instantiate(storyItemNodePrefab, targetParent);
+                var storyItemNode = Instantiate(storyItemNodePrefab, targetParent);
                 // The story index passed is the data index, so skipped stories leave gaps between
                 // indices but not between pages.
-                prefab.GetComponent<StoryItemNode>().SetStoryItemNode(i);
+                storyItemNode.GetComponent<StoryItemNode>().SetStoryItemNode(i);
                 count++;
             }
 

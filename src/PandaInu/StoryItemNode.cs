@@ -49,9 +49,9 @@ namespace TelvaBex.PandaInu
                 // 物語のタイトル
                 string title = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText($"friend_data_name_{storyIndex + 1}");
                 // 物語の本文
-                string textTitle = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText($"story_{storyIndex + 1}");
+                string storyBody = SingletonMonoBehaviour<LocalizeRepository>.Instance.GetLocalizeText($"story_{storyIndex + 1}");
 
-                storyText.text= textTitle;
+                storyText.text= storyBody;
                 storyTitleText.text = title;
             }
         }

@@ -19,8 +19,8 @@ namespace TelvaBex.PandaInu
         public void CreateStoryItemNode(int storyIndex, Action action)
         {
             // ストーリーNode生成
-            var prefab = Instantiate(storyItemNodePrefab, targetParent);
-            prefab.GetComponent<StoryItemNode>().SetStoryItemNode(storyIndex);
+            var storyItemNode = Instantiate(storyItemNodePrefab, targetParent);
+            storyItemNode.GetComponent<StoryItemNode>().SetStoryItemNode(storyIndex);
 
             // The callback runs after CloseDialogue, and a null action would throw at this point.
             closeButton.AddListener(() =>
