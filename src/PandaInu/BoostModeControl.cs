@@ -143,7 +143,7 @@ namespace TelvaBex.PandaInu
         private void SetObservableAdReward()
         {
             // Boostモード終了時に１回処理する
-            this.ObserveEveryValueChanged(isShowAdBoost => SingletonMonoBehaviour<GameData>.Instance.CheckShowAdBoost())
+            this.ObserveEveryValueChanged(_ => SingletonMonoBehaviour<GameData>.Instance.CheckShowAdBoost())
                 .Where(isShowAdBoost => isShowAdBoost)
                 .Subscribe(OnShowAdBoostChanged).AddTo(this);
 
@@ -190,7 +190,7 @@ namespace TelvaBex.PandaInu
             boostButton.SetActive(visible);
             // Blinks only when the prompt is visible and urgent; a visible but calm prompt stays
             // solid.
-            if (visible & isHurryUp)
+            if (visible && isHurryUp)
             {
                 if (!sequence.IsPlaying())
                 {

@@ -19,10 +19,9 @@ namespace TelvaBex.PandaInu
                 var camera = Camera.main;
                 // Example: a 1080x2340 screen gives 0.4615/0.5625 ≈ 0.82, so the size grows by
                 // about 1.22.
-                float changeOrthoScale = (float)Screen.width / (float)Screen.height / (width / height);
-                float tmpOrthographicSize = camera.orthographicSize;
+                float changeOrthoScale = (float)Screen.width / Screen.height / (width / height);
                 float scale = 1f / changeOrthoScale;
-                camera.orthographicSize = tmpOrthographicSize * scale;
+                camera.orthographicSize = camera.orthographicSize * scale;
             }
         }
     }

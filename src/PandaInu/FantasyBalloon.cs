@@ -45,8 +45,7 @@ namespace TelvaBex.PandaInu
                 var stringKey = string.Format("fantasy_{0}_{1}", 
                     GameRulesData.Instance.FantasyRank + 1, 
                     GameRulesData.Instance.FantasyCategory + 1);
-                var localizeString = LocalizeRepository.Instance.GetLocalizeText(stringKey);
-                this.balloonTextMesh.text = localizeString;
+                this.balloonTextMesh.text = LocalizeRepository.Instance.GetLocalizeText(stringKey);
             }
         }
 

@@ -114,8 +114,7 @@ namespace TelvaBex.PandaInu
             FriendData.Effect effect = FriendData.Effect.TapProduction;
             // The boost flag and the current ad boost type are passed in, so this value must be
             // recalculated whenever either of them changes.
-            BigInteger effected = SingletonMonoBehaviour<GameData>.Instance.CalcEffectedValue(classProduction, effect, isActiveBoost.Value, SingletonMonoBehaviour<GameData>.Instance.AdBoostType);
-            totalTapProduction = effected;
+            totalTapProduction = SingletonMonoBehaviour<GameData>.Instance.CalcEffectedValue(classProduction, effect, isActiveBoost.Value, SingletonMonoBehaviour<GameData>.Instance.AdBoostType);
             SingletonMonoBehaviour<GameData>.Instance.RecordData.TapPointPerOne = totalTapProduction;
         }
 
@@ -128,16 +127,14 @@ namespace TelvaBex.PandaInu
             FriendData.Effect effect = FriendData.Effect.DreamProduction;
             // Boosts are deliberately excluded here: false and AdBoostType.None are passed
             // regardless of the current boost state.
-            BigInteger effected = SingletonMonoBehaviour<GameData>.Instance.CalcEffectedValue(nowProduction, effect, false, GameDataStorage.AdBoostType.None);
-            dreamProduction = effected;
+            dreamProduction = SingletonMonoBehaviour<GameData>.Instance.CalcEffectedValue(nowProduction, effect, false, GameDataStorage.AdBoostType.None);
         }
 
         public void CalcTotalAutoProduction()
         {
             BigInteger classProduction = CalcTotalProduction(true);
             FriendData.Effect effect = FriendData.Effect.AutoProduction;
-            BigInteger effected = SingletonMonoBehaviour<GameData>.Instance.CalcEffectedValue(classProduction, effect, isActiveBoost.Value, SingletonMonoBehaviour<GameData>.Instance.AdBoostType);
-            totalAutoProduction = effected;
+            totalAutoProduction = SingletonMonoBehaviour<GameData>.Instance.CalcEffectedValue(classProduction, effect, isActiveBoost.Value, SingletonMonoBehaviour<GameData>.Instance.AdBoostType);
             SingletonMonoBehaviour<GameData>.Instance.RecordData.AutoPointPerOne = totalAutoProduction;
         }
 
@@ -359,7 +356,7 @@ namespace TelvaBex.PandaInu
 
             // Polls the ad boost type every frame. Any change to a non-None value sets the
             // duration (rare types use adRewardRareBoostTime) and then tries AdBoostStart.
-            this.ObserveEveryValueChanged(adType => SingletonMonoBehaviour<GameData>.Instance.AdBoostType)
+            this.ObserveEveryValueChanged(_ => SingletonMonoBehaviour<GameData>.Instance.AdBoostType)
                 .Where(adType => adType != GameDataStorage.AdBoostType.None)
                 .Subscribe(adType =>
                 {

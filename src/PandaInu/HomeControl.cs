@@ -259,8 +259,8 @@ namespace TelvaBex.PandaInu
         private void SetObservableCharaTapEventTrigger()
         {
             // Adds a new trigger component on each call; this is called once from Start.
-            var ev = charaTapArea.gameObject.AddComponent<ObservableEventTrigger>();
-            ev.OnPointerDownAsObservable()
+            var eventTrigger = charaTapArea.gameObject.AddComponent<ObservableEventTrigger>();
+            eventTrigger.OnPointerDownAsObservable()
                 .Subscribe(_ =>
                 {
                     isTapInterval = true;
@@ -277,7 +277,7 @@ namespace TelvaBex.PandaInu
                 .AddTo(this);
             // A click is ignored if the 0.25 s window already closed, so long presses do not tap
             // the character.
-            ev.OnPointerClickAsObservable()
+            eventTrigger.OnPointerClickAsObservable()
                 .Where(_ => isTapInterval)
                 .Subscribe(_ =>
                 {

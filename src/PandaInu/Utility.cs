@@ -29,9 +29,9 @@ namespace TelvaBex.PandaInu
 			Array.Copy(array, shuffled, size);
 
 			for (int i = 0; i < array.Length; i++) {
-				int shuffle = UnityEngine.Random.Range(i, array.Length);
-				T swapValue = shuffled[shuffle];
-				shuffled[shuffle] = shuffled[i];
+				int swapIndex = UnityEngine.Random.Range(i, array.Length);
+				T swapValue = shuffled[swapIndex];
+				shuffled[swapIndex] = shuffled[i];
 				shuffled[i] = swapValue;
 			}
 
@@ -65,22 +65,22 @@ namespace TelvaBex.PandaInu
 		{
 			string str = string.Empty;
 			for (int i = 0; i < NumberUnits.Length; i++) {
-				BigInteger place = BigInteger.Pow(Place, i + 1);
+				BigInteger unitLimit = BigInteger.Pow(Place, i + 1);
 
-				if (index >= place) { continue; }
+				if (index >= unitLimit) { continue; }
 
 				if (i == 0) {
 					str = $"{index}";
 					break;
 				}
 
-				BigInteger dev = BigInteger.Pow(Place, i - 1);
-				BigInteger number = index / dev;
+				BigInteger divisor = BigInteger.Pow(Place, i - 1);
+				BigInteger number = index / divisor;
 
-				long a = (long)(number / Place);
-				long b = (long)(number % Place);
+				long upper = (long)(number / Place);
+				long lower = (long)(number % Place);
 
-				str = $"{a}{NumberUnits[i]}{b:D4}{NumberUnits[i - 1]}";
+				str = $"{upper}{NumberUnits[i]}{lower:D4}{NumberUnits[i - 1]}";
 				break;
 			}
 			return str;

@@ -116,13 +116,13 @@ namespace TelvaBex.PandaInu
             rotate.z = sideFlag * rotateAmount;
 
             float jumpPower = 2.0f;
-            float speed = 1.0f;
+            float duration = 1.0f;
             // Taps higher on screen jump harder and take longer. For example, y=2 gives a power of
             // 3 and a duration of 1.14 s.
             if (fromPos.y > 0.0f)
             {
                 jumpPower += fromPos.y * 0.5f;
-                speed = 1.0f + fromPos.y * 0.07f;
+                duration = 1.0f + fromPos.y * 0.07f;
             }
 
             transform.position = fromPos;
@@ -133,7 +133,7 @@ namespace TelvaBex.PandaInu
             Sequence sequence = DOTween.Sequence();
             sequence.SetEase(Ease.InSine);
             sequence.Append(
-               transform.DOLocalJump(jumpPos, jumpPower, 0, speed)
+               transform.DOLocalJump(jumpPos, jumpPower, 0, duration)
             );
             sequence.OnComplete(() =>
             {
@@ -259,10 +259,10 @@ namespace TelvaBex.PandaInu
         {
             if (!IsEnableDebugText) return;
 
-            GameObject scoreText = new GameObject("ProductionText");
-            scoreText.transform.parent = transform;
-            scoreText.transform.localPosition = Vector3.zero;
-            textMesh = scoreText.AddComponent<TextMeshPro>();
+            GameObject productionTextObject = new GameObject("ProductionText");
+            productionTextObject.transform.parent = transform;
+            productionTextObject.transform.localPosition = Vector3.zero;
+            textMesh = productionTextObject.AddComponent<TextMeshPro>();
             textMesh.fontSize = 2.4f;
             textMesh.alignment = TextAlignmentOptions.Midline;
             textMesh.gameObject.SetActive(GameData.Instance.IsShowWordBallAmount.Value);

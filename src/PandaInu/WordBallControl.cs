@@ -240,7 +240,7 @@ namespace TelvaBex.PandaInu
         private int GetTapWordBallNum()
         {
             int addWordBallNum = 0;
-            if (SingletonMonoBehaviour<GameRulesData>.Instance.IsActiveBoost.Value ||　
+            if (SingletonMonoBehaviour<GameRulesData>.Instance.IsActiveBoost.Value ||
                 SingletonMonoBehaviour<GameRulesData>.Instance.IsActiveAdBoost.Value) {
                 addWordBallNum = SingletonMonoBehaviour<GameData>.Instance.Storage.tapWordBallOnceMaxNum;
             }
@@ -418,8 +418,8 @@ namespace TelvaBex.PandaInu
             // resumeActionRate is read as tenths, so a value of 3 sends 30% of the resume balls
             // through the animated path. Example: 17 balls at rate 3 gives (int)(17*0.3) = 5
             // animated, and the other 12 are placed directly.
-            int addActionNum = (int)((float)resumeWordBallNum * (SingletonMonoBehaviour<GameData>.Instance.Storage.resumeActionRate/10.0f));
-            int addNormalNum = (int)resumeWordBallNum - (int)addActionNum;
+            int addActionNum = (int)(resumeWordBallNum * (SingletonMonoBehaviour<GameData>.Instance.Storage.resumeActionRate/10.0f));
+            int addNormalNum = resumeWordBallNum - addActionNum;
 
 
             if (addActionNum > 0)
@@ -427,7 +427,7 @@ namespace TelvaBex.PandaInu
                 //床から湧き出す演出付きで生成
                 Observable
                 .Interval(TimeSpan.FromSeconds(SingletonMonoBehaviour<GameData>.Instance.Storage.autoWordBallOneInterval))
-                .Take((int)addActionNum)
+                .Take(addActionNum)
                 .Subscribe(_ => AddResumeHairballOne(true)).AddTo(this); //追加
             }
             
@@ -458,8 +458,8 @@ namespace TelvaBex.PandaInu
             // Integer math on BigInteger: the rate is scaled by 10, truncated to int, then divided
             // by 10 again, so one decimal place of resumeWordBallRate survives. Example: rate 1.55
             // gives base 15, and a production of 200 yields 200*15/10 = 300.
-            var resumeRate = SingletonMonoBehaviour<GameRulesData>.Instance.GetTotalAutoProduction * (BigInteger)resumeCalcBase / (BigInteger)didvision;
-            wordBall.SetProduction(resumeRate, ProductionType.ProductionTypeAuto);
+            var resumeProduction = SingletonMonoBehaviour<GameRulesData>.Instance.GetTotalAutoProduction * resumeCalcBase / didvision;
+            wordBall.SetProduction(resumeProduction, ProductionType.ProductionTypeAuto);
             UpdatePriorityWordBall(wordBall);
         }
 

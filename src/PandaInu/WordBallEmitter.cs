@@ -361,10 +361,7 @@ namespace TelvaBex.PandaInu
 
         private void OnGatherCallBack(WordBall wordBall)
         {
-            var getProduction = wordBall.Production;
-            var productionType = wordBall.ProductionType;
-
-            GameRulesData.Instance.GatherProduction(getProduction, productionType);
+            GameRulesData.Instance.GatherProduction(wordBall.Production, wordBall.ProductionType);
 
             // The flag stops overlapping pulses when many balls arrive in the same frame; only one
             // board icon pulse runs at a time.
@@ -394,8 +391,7 @@ namespace TelvaBex.PandaInu
                     cleaningAnimator = obj.GetComponent<Animator>();
 
                     var stateInfo = cleaningAnimator.GetCurrentAnimatorStateInfo(0);
-                    var workTime = stateInfo.length;
-                    cleaningAnimationTime = TimeSpan.FromSeconds(workTime);
+                    cleaningAnimationTime = TimeSpan.FromSeconds(stateInfo.length);
                 }
 
                 cleaningAnimator.gameObject.SetActive(true);
