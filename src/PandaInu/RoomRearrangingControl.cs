@@ -131,7 +131,7 @@ namespace TelvaBex.PandaInu
 			SelectRoom();
 
 			SetObservableRoomMoving();
-			SetObservableFriendRotation();
+			SetObservableRoomRotation();
 			SetObservableRoomScaling();
 		}
 
@@ -431,7 +431,7 @@ namespace TelvaBex.PandaInu
 		/// <summary>
 		///	フレンドの回転に関する監視
 		/// </summary>
-		private void SetObservableFriendRotation()
+		private void SetObservableRoomRotation()
 		{
 
 			var rotate = supporter.GetObservableRotation();
