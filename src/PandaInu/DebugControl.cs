@@ -394,8 +394,7 @@ namespace TelvaBex.PandaInu {
             
             for (var i = 0; i < animationData.Length; ++i) {
                 var index = i;
-                // Drops the first 7 characters of the prefab name; names shorter than that throw
-                // here.
+                // Drops the first 7 characters of the prefab name; shorter names throw here.
                 var buttonName = animationData[i].PrefabName.Substring(7);
                 var debugNode = Instantiate(debugButton, animationDebugContent).GetComponent<DebugNode>();
                 debugNode.DebugText.text = buttonName;
